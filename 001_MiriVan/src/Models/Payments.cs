@@ -1,0 +1,7 @@
+namespace MiriVan.Models
+{
+    public class Payments
+    {
+       
+    }
+}
