@@ -1,6 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.Models;
 using MiriVan.Controls.CustomRenderer;
 

@@ -1,4 +1,4 @@
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;

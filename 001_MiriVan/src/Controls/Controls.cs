@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using MiriVan.Models;
 using MiriVan.Services;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using Xamarin.CommunityToolkit.Effects;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;

@@ -1,5 +1,5 @@
 using System;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using FFImageLoading.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;

@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using FFImageLoading.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;

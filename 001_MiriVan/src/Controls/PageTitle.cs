@@ -1,5 +1,5 @@
 using System.Runtime.CompilerServices;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
 

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using MiriVan.Services;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
 

@@ -1,7 +1,7 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using System.Threading.Tasks;
 
 namespace MiriVan.Controls

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using static Xamarin.Forms.PancakeView.PancakeView;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using FFImageLoading.Forms;
 using Xamarin.CommunityToolkit.Extensions;
 

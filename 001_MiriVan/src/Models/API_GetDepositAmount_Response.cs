@@ -1,4 +1,4 @@
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using Xamarin.Forms;
 
 namespace MiriVan.Models

@@ -1,6 +1,6 @@
 using Xamarin.Forms;
 using System;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 
 namespace MiriVan.Models
 {

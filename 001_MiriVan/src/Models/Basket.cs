@@ -1,5 +1,5 @@
 using MiriVan.Services;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using System;
 using System.Collections.Generic;
 using System.Linq;

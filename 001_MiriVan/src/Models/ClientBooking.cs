@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 
 namespace MiriVan.Models
 {

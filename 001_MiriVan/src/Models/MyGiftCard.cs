@@ -1,5 +1,5 @@
 using System;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 
 namespace MiriVan.Models
 {

@@ -1,6 +1,6 @@
 using MiriVan.Models;
 using MiriVan.Services;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.Views;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using MiriVan.Models;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.Services;
 using MiriVan.Views;
 using Plugin.DeviceInfo;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using MiriVan.Models;
-using MiriVan.Services.LocalStorageService;
+using static MiriVan.Services.LocalStorageService;
 using MiriVan.Services;
 using Xamarin.Forms;
 

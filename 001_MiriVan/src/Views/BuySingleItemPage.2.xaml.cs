@@ -2,7 +2,7 @@ namespace MiriVan.Views
 {
 	using System;
 	using MiriVan.Models;
-	using MiriVan.Services.Constants;
+	using static MiriVan.Services.Constants;
 	using MiriVan.Controls;
 	using MiriVan.Views.PopUps;
 	using Rg.Plugins.Popup.Services;

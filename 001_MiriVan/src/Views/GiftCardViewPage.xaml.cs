@@ -1,6 +1,6 @@
 using ZXing.Net.Mobile.Forms;
 using MiriVan.Models;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -4,7 +4,7 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using MiriVan.Models;
-using MiriVan.Services.LocalStorageService;
+using static MiriVan.Services.LocalStorageService;
 using MiriVan.Views;
 using MiriVan.Views.PopUps;
 using Rg.Plugins.Popup.Services;

@@ -1,7 +1,7 @@
 using MiriVan.Controls;
 using MiriVan.Extensions;
 using MiriVan.Models;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.ViewModels;
 using MiriVan.Views.PopUps;
 using Rg.Plugins.Popup.Services;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using MiriVan.Controls;
 using MiriVan.Models;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.Views.PopUps;
 using FFImageLoading.Forms;
 using Rg.Plugins.Popup.Services;

@@ -1,7 +1,7 @@
 using MiriVan.Controls;
 using MiriVan.Models;
 using MiriVan.Services;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.ViewModels;
 using MiriVan.ViewModels.Connectivity;
 using MiriVan.Views.PopUps;

@@ -5,7 +5,7 @@ using MiriVan.Resources.Base;
 using MiriVan.Resources.Localization;
 using MiriVan.Services;
 using MiriVan.Services.Booking;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.ViewModel;
 using MiriVan.Views.PopUps;
 using FFImageLoading.Forms;

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using MiriVan.Controls;
 using MiriVan.Helpers;
 using MiriVan.Models;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.ViewModels;
 using MiriVan.Views.PopUps;
 using Rg.Plugins.Popup.Services;

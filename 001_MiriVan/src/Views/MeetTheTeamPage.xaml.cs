@@ -1,8 +1,8 @@
 using MiriVan.Controls;
 using MiriVan.Models;
 using MiriVan.Services;
-using MiriVan.Services.Constants;
-using MiriVan.Services.LocalStorageService;
+using static MiriVan.Services.Constants;
+using static MiriVan.Services.LocalStorageService;
 using MiriVan.ViewModels;
 using Rg.Plugins.Popup.Services;
 using System;

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading;
 using MiriVan.Controls;
 using MiriVan.Models;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.ViewModels;
 using MiriVan.Views.PopUps;
 using Rg.Plugins.Popup.Services;

@@ -1,6 +1,6 @@
 using MiriVan.Controls;
 using MiriVan.Models;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.ViewModels;
 using FFImageLoading.Forms;
 using Plugin.Connectivity;

@@ -7,7 +7,7 @@ using MiriVan.Services;
 using MiriVan.Helpers;
 using System.Timers;
 using MiriVan.ViewModels;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using Xamarin.Forms;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using MiriVan.Controls;
 using MiriVan.Models;
 using MiriVan.Services;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.ViewModels;
 using FFImageLoading.Forms;
 using Xamarin.Forms;

@@ -1,7 +1,7 @@
 using MiriVan.Controls;
 using MiriVan.Helpers.Utils;
 using MiriVan.Models;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using FFImageLoading.Forms;
 using Rg.Plugins.Popup.Animations;
 using System;

@@ -1,6 +1,6 @@
 using System;
 using Xamarin.Forms;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.Controls;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms.PancakeView;

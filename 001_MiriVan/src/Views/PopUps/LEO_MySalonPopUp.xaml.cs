@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MiriVan.Models;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.ViewModels;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;

@@ -6,7 +6,7 @@ using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms.PancakeView;
 using Xamarin.Essentials;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.Controls;
 
 namespace MiriVan.Views.PopUps

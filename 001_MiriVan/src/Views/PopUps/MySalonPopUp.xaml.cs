@@ -11,7 +11,7 @@ using FFImageLoading.Forms;
 
 using MiriVan.Controls;
 using MiriVan.Views.PopUps;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using System.Collections.Generic;
 using MiriVan.ViewModels;
 using MiriVan.Models;

@@ -3,7 +3,7 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using MiriVan.Controls;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 
 namespace MiriVan.Views.PopUps
 {

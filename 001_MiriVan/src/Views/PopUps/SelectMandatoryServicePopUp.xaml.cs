@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using MiriVan.Controls;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.Models;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Enums;

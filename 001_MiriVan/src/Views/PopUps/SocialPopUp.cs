@@ -8,7 +8,7 @@ using Xamarin.Forms.PancakeView;
 using System.Collections.Generic;
 using MiriVan.Models;
 using Xamarin.Essentials;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.Controls;
 using MiriVan.ViewModels;
 

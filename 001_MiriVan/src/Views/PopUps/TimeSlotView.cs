@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using MiriVan.Controls;
 using MiriVan.Models;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
 

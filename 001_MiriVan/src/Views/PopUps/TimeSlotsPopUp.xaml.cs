@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MiriVan.Controls;
 using MiriVan.Models;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using MiriVan.ViewModels;
 using FFImageLoading.Svg.Forms;
 using Rg.Plugins.Popup.Pages;

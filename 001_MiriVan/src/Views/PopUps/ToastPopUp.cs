@@ -7,7 +7,7 @@ using Rg.Plugins.Popup.Enums;
 using Rg.Plugins.Popup.Services;
 using System.Timers;
 using Xamarin.Forms.PancakeView;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 
 namespace MiriVan.Views.PopUps
 {

@@ -1,6 +1,6 @@
 using System;
 using MiriVan.Controls;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;

@@ -1,5 +1,5 @@
 using MiriVan.Controls;
-using MiriVan.Services.Constants;
+using static MiriVan.Services.Constants;
 using Rg.Plugins.Popup.Animations;
 using System;
 using System.Threading.Tasks;
