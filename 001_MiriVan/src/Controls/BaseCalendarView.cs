@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
 using static MiriVan.Services.Constants;
 using MiriVan.Models;
-using MiriVan.Controls.CustomRenderer;
 
 namespace MiriVan.Controls
 {

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Android.Widget;
 using MiriVan.Models;
+using Xamarin.Forms;
 
 namespace MiriVan.Controls {
     /// <summary>
@@ -365,14 +365,14 @@ namespace MiriVan.Controls {
                     new Xamarin.Forms.Grid() {
                         BackgroundColor = Colors.TextOnBackground,
                         Children = { 
-                            this.MonthLabel = new Xamarin.Forms.Label() {
+                            (this.MonthLabel = new Xamarin.Forms.Label() {
                                 HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center,
                                 VerticalTextAlignment = Xamarin.Forms.TextAlignment.Center,
                                 Text = month,
                                 TextColor = Colors.Background,
                                 FontFamily = Fonts.Regular,
                                 FontSize = LabelSizes.Medium,
-                            }
+                            })
                         }
                     },
                     1, 

@@ -3,8 +3,6 @@ using System.Runtime.CompilerServices;
 using MiriVan.Models;
 using MiriVan.Services;
 using static MiriVan.Services.Constants;
-using Xamarin.CommunityToolkit.Effects;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
 using FFImageLoading.Forms;
@@ -552,30 +550,30 @@ public class MainPageTile : PancakeView
                                          });
 
                     o.Children.Add(backgroundImg,
-                                   column: 0,
-                                   row: 0);
+                                   left: 0,
+                                   top: 0);
                     o.Children.Add(pa,
-                                   column: 0,
-                                   row: 1);
+                                   left: 0,
+                                   top: 1);
                 }
                 else
                 {
                     // In overlay mode both children share cell 0,0. The strip is added second, so
                     // it draws over the image, and its end alignment keeps it at the bottom.
                     o.Children.Add(backgroundImg,
-                                   column: 0,
-                                   row: 0);
+                                   left: 0,
+                                   top: 0);
                     o.Children.Add(pa,
-                                   column: 0,
-                                   row: 0);
+                                   left: 0,
+                                   top: 0);
                 }
             }
         }
         else
         {
             o.Children.Add(backgroundImg,
-                           column: 0,
-                           row: 0);
+                           left: 0,
+                           top: 0);
         }
 
         // The tile's own size repeats the data size, so the outer view, the grid and the image all
@@ -675,7 +673,15 @@ public class MainPageTile : PancakeView
         MEET_THE_TEAM,
         GIE_TEAM,
         COLOUR,
-        SOCIAL
+        SOCIAL,
+        LOGOUT,
+        APP_GUIDE,
+        APP_GUIDE_2,
+        APP_GUIDE_2_LOGIN,
+        CHANGE_DETAILS,
+        PRICES,
+        PRICES_LOGIN,
+        BOOK_ONLINE
     }
 }
 }

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using Xamarin.Forms;
-using MiriVan.Services.Security;
 using Xamarin.Forms.PancakeView;
-using FFImageLoading.Svg.Forms;
 
 namespace MiriVan.Controls
 {

@@ -1,6 +1,5 @@
 using System;
 using static MiriVan.Services.Constants;
-using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
 using static Xamarin.Forms.PancakeView.PancakeView;

@@ -6,7 +6,6 @@ using FFImageLoading.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
 
-using Xamarin.CommunityToolkit.Effects;
 
 using static Xamarin.Forms.PancakeView.PancakeView;
 

@@ -148,8 +148,8 @@ namespace MiriVan.Controls
         /// </summary>
         private async Task TMTapped()
         {
-            await ScaleTo(0.96, 65, Easing.CubicInOut);
-            await ScaleTo(1, 65, Easing.CubicInOut);
+            await this.ScaleTo(0.96, 65, Easing.CubicInOut);
+            await this.ScaleTo(1, 65, Easing.CubicInOut);
 
             Clicked?.Invoke(this, new EventArgs());
         }

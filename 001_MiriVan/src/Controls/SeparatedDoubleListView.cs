@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using static Xamarin.Forms.PancakeView.PancakeView;
 using static MiriVan.Services.Constants;
 using FFImageLoading.Forms;
-using Xamarin.CommunityToolkit.Extensions;
 
 namespace MiriVan.Controls
 {

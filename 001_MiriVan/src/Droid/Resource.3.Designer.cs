@@ -7,12 +7,7 @@ namespace MiriVan.Droid {
 	///  The resource class for the Android resource files located within the Resources folder (i.e. anim/##.xml, drawable/##.xml, mipmap/##.xml, values/##.xml, etc)
 	///  Android team constraints prevent usage of the 'R' name and instead reflection has to be used to access the Resources
 	/// </summary>
-	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
 	public partial class Resource {
-		static Resource() {
-			global::Android.Runtime.ResourceIdManager.UpdateIdValues();
-		}
-		
 		private Resource() {
 		}
 		

@@ -8,6 +8,7 @@ namespace MiriVan.Models
         DISABLED = 0,
 
         eGiftCard = 1,
-        Postal = 2
+        Postal = 2,
+        Both = 3
     }
 }

@@ -12,6 +12,8 @@ namespace MiriVan.Models
         SundriesOrder = 3,
         AppointmentOrder = 4,
         GiftCard = 5,
-        Courses = 6
+        Courses = 6,
+        PayAtSalon = 7,
+        AppointmentBalance = 8
     }
 }

@@ -10,6 +10,8 @@ namespace MiriVan.Models
         Loading = 2,
         Success = 3,
         Error = 4,
-        SelectSalon = 5
+        SelectSalon = 5,
+        HasFallback = 6,
+        Unreached = 7
     }
 }

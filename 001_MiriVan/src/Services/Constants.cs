@@ -208,6 +208,42 @@ namespace MiriVan.Services
                 return (string)Application.Current.Resources["Currency"];
             }
         }
+
+        /// <summary>
+        /// The theme colours from the application resources (App.xaml, overridden per account by
+        /// App() and by the settings load), read when asked for.
+        /// </summary>
+        public class AppColors
+        {
+            public Color Primary => (Color)Application.Current.Resources["Primary"];
+            public Color TextOnPrimary => (Color)Application.Current.Resources["TextOnPrimary"];
+            public Color Background => (Color)Application.Current.Resources["Background"];
+            public Color TextOnBackground => (Color)Application.Current.Resources["TextOnBackground"];
+            public Color Button => (Color)Application.Current.Resources["Button"];
+            public Color TextOnButton => (Color)Application.Current.Resources["TextOnButton"];
+            public Color Title => (Color)Application.Current.Resources["Title"];
+            public Color Badge => (Color)Application.Current.Resources["Badge"];
+        }
+
+        /// <summary>
+        /// The font families from the application resources.
+        /// </summary>
+        public class AppFonts
+        {
+            public string Regular => (string)Application.Current.Resources["RegFont"];
+            public string Bold => (string)Application.Current.Resources["BoldFont"];
+            public string Italic => (string)Application.Current.Resources["ItalicFont"];
+        }
+
+        /// <summary>
+        /// The platform's named label sizes.
+        /// </summary>
+        public class LabelFontSizes
+        {
+            public double Small => Device.GetNamedSize(NamedSize.Small, typeof(Label));
+            public double Medium => Device.GetNamedSize(NamedSize.Medium, typeof(Label));
+            public double Large => Device.GetNamedSize(NamedSize.Large, typeof(Label));
+        }
       
     }
 }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
-using Xamarin.CommunityToolkit.Helpers;
 using Color = Xamarin.Forms.Color;
 
 namespace MiriVan.Services

@@ -1,5 +1,5 @@
 using MiriVan.Models;
-using LocalStorageService;
+using static MiriVan.Services.LocalStorageService;
 using Plugin.LocalNotification;
 using System;
 using System.Collections.Generic;

@@ -15,7 +15,7 @@ namespace MiriVan.ViewModels
             // MultiSite and SellGiftCard are read once here and are not refreshed on
             // ClientChanged.
             MultiSite = App.IsJALMETRAApp || Base.CoreData.HomeSalon.IsMultiSite;
-            SellGiftCard = Base.CoreData.Settings.GiftCardType != Models.GCType.None;
+            SellGiftCard = Base.CoreData.Settings.GiftCardType != Models.GiftCardType.DISABLED;
 
             // Subscribing to Base.ClientChanged keeps the name and login status current after
             // log-in and log-out.

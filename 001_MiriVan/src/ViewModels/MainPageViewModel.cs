@@ -11,7 +11,7 @@ namespace MiriVan.ViewModels
 {
     /// <summary>
     /// Drives the home screen: gathers salon, client and catalogue data and reports each load
-    /// through StateChanged as Loading or Refreshing, then Success, NoSalon or Error.
+    /// through StateChanged as Loading or Refreshing, then Success, SelectSalon or Error.
     /// </summary>
     public class MainPageViewModel : BaseViewModel
     {
@@ -99,7 +99,7 @@ namespace MiriVan.ViewModels
                 var init = await Base.Init(forceRefresh);
                 if (!init.Success)
                 {
-                    // An Init message of "selectsalon" is mapped to the NoSalon state in the catch
+                    // An Init message of "selectsalon" is mapped to the SelectSalon state in the catch
                     // below rather than to Error.
                     throw new Exception(init.Message);
                 }
@@ -169,7 +169,7 @@ namespace MiriVan.ViewModels
             }
             catch (Exception e)
             {
-                var state = (e.Message == "selectsalon") ? PageStateType.NoSalon : PageStateType.Error;
+                var state = (e.Message == "selectsalon") ? PageStateType.SelectSalon : PageStateType.Error;
                 StateChanged?.Invoke(this, new MainPageStateChangedArgs() { State = state, Error = e.Message });
                 // Only the "selectsalon" error leaves the view model waiting for a salon choice.
                 SelectingSalon = e.Message == "selectsalon";

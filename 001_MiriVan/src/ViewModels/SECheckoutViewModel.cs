@@ -1,6 +1,5 @@
 using MiriVan.Models;
 using MiriVan.Services;
-using Base;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 using MiriVan.ViewModels;
 using FFImageLoading;
 using MiriVan.Controls;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using MiriVan.Views.PopUps;
 using Xamarin.Forms.PlatformConfiguration;
@@ -303,7 +302,7 @@ namespace MiriVan.Views
                 return;
             }
 
-            var popup = new AccountPopUp(viewModel);
+            var popup = new AccountPopUp(viewModel, false);
             popup.Completed += async (s, e) =>
             {
                 switch (e)

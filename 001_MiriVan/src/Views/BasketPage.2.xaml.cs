@@ -198,24 +198,11 @@ namespace MiriVan.Views
 
 
                         // A new recognizer is made per row so the handler captures this row's
-                        // item, service and team member.
+                        // item and service.
                         TapGestureRecognizer tapGestureRecognizer = new TapGestureRecognizer();
-                        tapGestureRecognizer.Tapped += async (object s, EventArgs e) =>
+                        tapGestureRecognizer.Tapped += (object s, EventArgs e) =>
                         {
-                            string alertMsg = string.Format("Dou you want to remove {0} with {1}?", service.Service, teamMember.Description);
-                            PopUps.ConfirmPopup alertPopup = new PopUps.ConfirmPopup(alertMsg, "Remove", "Cancel");
-                            await Rg.Plugins.Popup.Services.PopupNavigation.Instance
-                            .PushAsync(alertPopup);
-
-                            // DialogResult is read only after PushAsync has completed, so the
-                            // answer depends on the popup having been closed by then.
-                            if(alertPopup.DialogResult)
-                            {
-                                // Removing the item and redrawing rebuilds every row, the totals
-                                // and the date section from the updated basket.
-                                ViewModel.Base.Basket.Remove(item);
-                                DisplayContent();
-                            }
+                            OnRemoveSerTapped(item, service);
                         };
 
                         rowGrid.Children.Add(new TintedImage

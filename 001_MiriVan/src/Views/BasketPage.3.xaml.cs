@@ -8,21 +8,12 @@ using MiriVan.ViewModels;
 using MiriVan.Models;
 using MiriVan.Controls;
 
-using MiriVan.Services.APIService;
 using System.Threading.Tasks;
-using MiriVan.Services.APIService.Endpoints.Stripe;
 using Xamarin.Essentials;
-using MiriVan.Services.APIService.Endpoints.Estimator;
 using Rg.Plugins.Popup.Services;
 using System.Linq;
-using MiriVan.Services.APIService.Endpoints.Booker;
-using MiriVan.Services.APIService.Endpoints.Services;
-using static MiriVan.Models.ModelTools;
-using static MiriVan.Services.Constants.LegacyAPIRoutes;
 
 using Rg.Plugins.Popup.Pages;
-using MiriVan.Services.APIService.Endpoints.Booker.Models;
-using MiriVan.Vendors.Klarna;
 using MiriVan.Services;
 
 namespace MiriVan.Views
@@ -397,75 +388,75 @@ namespace MiriVan.Views
                     button.Text = "select a date";
                     button.Clicked += (sender, args) =>
                     {
-                        Navigation.PushAsync(new NoDateAppointmentsPage(ViewModel.Base));
+                        ChooseTimeSlot();
                     };
                     break;
                 case BottomButtonType.HasDate:
                     button.Text = "change date";
                     button.Clicked += (sender, args) =>
                     {
-                        Navigation.PushAsync(new BookingPage(ViewModel.Base));
+                        ChangeAppointmentTime(sender, args);
                     };
                     break;
                 case BottomButtonType.BookNow:
                     button.Text = "book now";
                     button.Clicked += (sender, args) =>
                     {
-                        OpenBookingPage();
+                        BookNow();
                     };
                     break;
                 case BottomButtonType.LogIn:
                     button.Text = "log in";
                     button.Clicked += async (sender, args) =>
                     {
-                        await Navigation.PushAsync(new LoginPage(ViewModel.Base,LoginPage.APage.logIn));
+                        LogIn();
                     };
                     break;
                 case BottomButtonType.Register:
                     button.Text = "register";
                     button.Clicked += async (sender, args) =>
                     {
-                        await Navigation.PushAsync(new LoginPage(ViewModel.Base,LoginPage.APage.register));
+                        Register();
                     };
                     break;
                 case BottomButtonType.Complete:
                     button.Text = "complete booking";
                     button.Clicked += async (sender, args) =>
                     {
-                        await HandlePayment(StripeRequestType.NOW);
+                        Handle_Clicked(sender, args);
                     };
                     break;
                 case BottomButtonType.Reschedule:
                     button.Text = "reschedule booking";
                     button.Clicked += async (sender, args) =>
                     {
-                        await Navigation.PushAsync(new BookingPage(ViewModel.Base));
+                        Handle_Clicked(sender, args);
                     }; 
                     break;
                 case BottomButtonType.PayDeposit:
                     button.Clicked += async (sender, args) =>
                     {
-                        await HandlePayment(StripeRequestType.DEPOSIT);
+                        Handle_Clicked_1(sender, args);
                     };
                     break;
                 case BottomButtonType.CardCapture:
                     button.Text = "reserve by card";
                     button.Clicked += async (sender, args) =>
                     {
-                        await Navigation.PushAsync(new DepositSetupPage(ViewModel.Base));
+                        Handle_Clicked_2(sender, args);
                     };
                     break;
                 case BottomButtonType.PayFull:
                     button.Clicked += async (sender, args) =>
                     {
-                        await HandlePayment(StripeRequestType.FULL);
+                        ProceedButtonClicked(sender, args);
                     };
                     break;
                 case BottomButtonType.Klarna:
                     // klarna
                     button.Clicked += async (sender, args) =>
                     {
-                        await HandleKlarnaPayment();
+                        Klarna_Button_Clicked(sender, args);
                     };
                     break;
                 case BottomButtonType.Upgrade:
@@ -479,20 +470,19 @@ namespace MiriVan.Views
                     {
                         // The sender is the same PancakeButton, so AutomationId holds the service
                         // id set when the upgrade button was built.
-                        string id = ((PancakeButton)sender).AutomationId;
-                        await Navigation.PushAsync(new UpgradePage(ViewModel.Base, id));
+                        Upgrade_Clicked(sender, args);
                     };
                     break;
                 case BottomButtonType.PaySundries:
                     button.Clicked += async (sender, args) =>
                     {
-                        await HandlePayment(StripeRequestType.SUNDRIES);
+                        SundriesProceedButtonClicked(sender, args);
                     };
                     break;
                 case BottomButtonType.OrderSundries:
                     button.Clicked += async (sender, args) =>
                     {
-                        await HandlePayment(StripeRequestType.SUNDRIESNONONLINE);
+                        OrderSundries();
                     };
                     break;
                 default:
@@ -560,7 +550,7 @@ namespace MiriVan.Views
             };
             // The basket must be reset before the popup appears. Otherwise, returning to any
             // basket view would still show the items that were just booked.
-            ViewModel.Base.Basket.Data.ResetBasketData();
+            ViewModel.Base.Basket.Data.ResetBasketData(Basket_Type.NONE);
             await ViewModel.Base.SetClient();
             await PopupNavigation.Instance.PushAsync(popup);
         }

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MiriVan.Controls;
 using MiriVan.Models;
-using MiriVan.ViewModels.CustomBase;
-using MiriVan.ViewModels.MasterPages;
-using MiriVan.Views.MasterPages;
 using MiriVan.Views.PopUps;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
@@ -16,6 +13,12 @@ namespace MiriVan.Views
 {
     public partial class BasketPage : BasePage
     {
+        PageTitle TitleLbl;
+        Grid MainGrid;
+        StackLayout BottomStk;
+        Grid ViewGrid;
+        SafeScrollView MainScroll;
+
         private void InitializeComponent()
         {
             TitleLbl = new PageTitle();

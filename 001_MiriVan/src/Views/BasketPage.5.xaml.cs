@@ -2,21 +2,14 @@ using System;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using MiriVan.Helpers;
 using MiriVan.Models;
-using static MiriVan.Models.Enums;
-using MiriVan.Helpers.Services;
 using System.Transactions;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using MiriVan.Views.PopUps;
-using static MiriVan.Models.HelperClasses;
-using FFImageLoading.Svg.Forms;
-using MiriVan.Helpers.StripePayment;
 
 namespace MiriVan.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class BasketPage : BasePage
 	{
 		async void ProceedButtonClicked(object sender, EventArgs e)
@@ -103,7 +96,7 @@ namespace MiriVan.Views
             {
 				var popup = new TimeSlotsPopUp(ViewModel.Base, timeSlotsResponse);
 				SetLoading(false);
-				popup.Completed += AppointmentTimeChanged;
+				popup.Completed += (s, ea) => RefreshDeposit();
 				await PopupNavigation.Instance.PushAsync(popup);
             }
             else if (timeSlotsResponse.Error == "No appointments can be found")
@@ -115,7 +108,7 @@ namespace MiriVan.Views
 				{
 					var popup = new TimeSlotsPopUp(ViewModel.Base, nextTimeSlots);
 					SetLoading(false);
-					popup.Completed += AppointmentTimeChanged;
+					popup.Completed += (s, ea) => RefreshDeposit();
 					await PopupNavigation.Instance.PushAsync(popup);
 				}
                 else

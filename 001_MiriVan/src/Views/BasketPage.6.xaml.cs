@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Services;
 using MiriVan.Models;
-using MiriVan.Helpers;
 using MiriVan.ViewModels;
 using Xamarin.Essentials;
 using MiriVan.Views.PopUps;
@@ -13,7 +12,6 @@ using System.Threading.Tasks;
 
 namespace MiriVan.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BasketPage : BasePage
     {
         private enum BottomButtonType
@@ -98,7 +96,7 @@ namespace MiriVan.Views
                 // Loading is cleared before the popup is pushed so the spinner does not sit over
                 // the slot picker.
                 SetLoading(false);
-                popup.Completed += OnTimeSlotsCompleted;
+                popup.Completed += (s, e) => RefreshDepositOrButtons();
                 await PopupNavigation.Instance.PushAsync(popup, true);
             }
             else

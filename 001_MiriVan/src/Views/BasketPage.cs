@@ -1,5 +1,3 @@
-using MiriVan.Business;
-using MiriVan.CustomRenderers;
 using MiriVan.Models;
 using MiriVan.Views.PopUps;
 using Plugin.DeviceInfo;
@@ -8,14 +6,11 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using MiriVan.Controls;
-using FFImageLoading.Svg.Forms;
 using FFImageLoading.Transformations;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 
 namespace MiriVan.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BasketPage : BasePage
     {
         private async void Handle_Clicked(object se, EventArgs ae)
@@ -60,6 +55,7 @@ namespace MiriVan.Views
             }
         }
 
+#if false // another version: needs BasketViewModel(), LoadBookingInformation, CheckoutBtn, button, delLater, RedirectType, NavigateToRoot
         public BasketPage()
         {
 
@@ -84,6 +80,7 @@ namespace MiriVan.Views
 
             ViewModel.Base.Basket.Data.IsKlarnaPayment = false;
         }
+#endif
 
         private async void Page_Completed(object se, BoolPlusString ea)
         {
@@ -143,6 +140,7 @@ namespace MiriVan.Views
 
         private void Upgrade_Clicked(object s, EventArgs e)
         {
+            var button = (PancakeButton)s;
             // Only a non-empty AutomationId on the button is added to the basket as the upgrade.
             if (!string.IsNullOrEmpty(button.AutomationId))
             {

@@ -1,13 +1,9 @@
 using MiriVan.Controls;
-using MiriVan.Helpers;
 using MiriVan.Models;
 using MiriVan.Services;
 using static MiriVan.Services.Constants;
 using static MiriVan.Services.LocalStorageService;
-using MiriVan.StyleSheet;
 using MiriVan.ViewModels;
-using FFImageLoading;
-using Plugin.CurrentActivity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using System.Collections.Generic;
 using MiriVan.Controls;
 using Xamarin.Essentials;
-using Stripe.Checkout;
 using FFImageLoading.Forms;
 using MiriVan.Models;
 

@@ -65,7 +65,7 @@ namespace MiriVan.Views
                         // The sentinel is set before the salon request so a second tap while the
                         // request runs is ignored.
                         DataEntry.Text = "Your location";
-                        var nearbysalons = await SiQAPIService.BSGAPIService.API_GetSalonsNearby("", location.Longitude.ToString(), location.Latitude.ToString(), "");
+                        var nearbysalons = await Services.SiQAPIService.BSGAPIService.API_GetSalonsNearby("", location.Longitude.ToString(), location.Latitude.ToString(), "");
                         if (string.IsNullOrEmpty(nearbysalons.Error) && nearbysalons.Salons.Count > 0)
                         {
                             // Salons are sorted nearest first by DistanceM before the list is
@@ -124,7 +124,7 @@ namespace MiriVan.Views
             // the user types something else.
             if (DataEntry.Text != "Your location")
             {
-                var nearbysalons = await SiQAPIService.BSGAPIService.API_GetSalonsNearby("", "", "",DataEntry.Text);
+                var nearbysalons = await Services.SiQAPIService.BSGAPIService.API_GetSalonsNearby("", "", "",DataEntry.Text);
                 if (string.IsNullOrEmpty(nearbysalons.Error) && nearbysalons.Salons.Count > 0)
                 {
                     SalonList = nearbysalons.Salons.OrderBy(x => x.DistanceM).ToList();

@@ -1,5 +1,4 @@
 using MiriVan.Controls;
-using MiriVan.Extensions;
 using MiriVan.Models;
 using static MiriVan.Services.Constants;
 using MiriVan.ViewModels;
@@ -833,7 +832,7 @@ public partial class LoyaltyPage : BasePage
         // Card pages fetch data first and draw when the view model raises Success through
         // StateChanged. The points page and reg001 draw straight from data already held on
         // ViewModel.Base, with no fetch.
-        if (PageType == LoyaltyPageType.CARDS && App.AccountCode != "reg001")
+        if (PageType == LoyaltyPageType.LOYALTY && App.AccountCode != "reg001")
         {
             // This runs on every appearance, so coming back to the page also reloads the cards.
             await ViewModel.GetData($"");
@@ -892,14 +891,4 @@ public partial class LoyaltyPage : BasePage
             }
         }
     }
-}
-
-/// <summary>
-/// This selects which layout the page builds. CARDS shows stamp cards with QR scanning, and POINTS
-/// shows the balance frame with per-account reward details.
-/// </summary>
-public enum LoyaltyPageType
-{
-    CARDS,
-    POINTS,
 }

@@ -46,7 +46,7 @@ namespace MiriVan.Views
 
             RegisterBtn.Clicked += async (s, e) => 
             {
-                var page = new RegisterPage(ViewModel.Base, showLogInOnError: true, username: ViewModel.Username);
+                var page = new RegisterPage(ViewModel.Base, fromLogin: true, email: ViewModel.Username);
                 page.Completed += (se, ea) =>
                 {
                     ViewModel.Username = ea.Username;

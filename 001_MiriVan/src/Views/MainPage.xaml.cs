@@ -3,9 +3,7 @@ using MiriVan.Models;
 using MiriVan.Services;
 using static MiriVan.Services.Constants;
 using MiriVan.ViewModels;
-using MiriVan.ViewModels.Connectivity;
 using MiriVan.Views.PopUps;
-using MiriVan.Views.UserControls;
 using FFImageLoading.Forms;
 using System;
 using System.Linq;
@@ -466,7 +464,7 @@ namespace MiriVan.Views {
 
                 // Gift cards appear only when the settings allow a gift card type and at least one
                 // denomination exists.
-                if (ViewModel.Base.CoreData.Settings.GiftCardType != GiftCardType.None && data.SalonGiftCards.Denomination.Count > 0) {
+                if (ViewModel.Base.CoreData.Settings.GiftCardType != GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0) {
                     Label cardLabel = new Label { Text = "Gift cards", TextColor = colors.TextOnBackground, FontSize = labelFontSize.Medium, FontFamily = fonts.Bold };
                     HorizontalCollectionView teamCollectionView = new HorizontalCollectionView("For you or loved one");
                     Grid contentGrid = new Grid {
@@ -556,7 +554,7 @@ namespace MiriVan.Views {
                     case PageStateType.SelectSalon:
                         SelectSalonPage popup = new SelectSalonPage(ViewModel.Base);
                         popup.Completed += async (s, e) => {
-                            await ViewModel.GetData(cameFromSelect: true);
+                            await ViewModel.GetData(forceRefresh: true);
                         };
                         Navigation.PushAsync(popup);
                         break;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using Android.Widget;
 using MiriVan.Controls;
 using MiriVan.Models;
 using MiriVan.Services;
@@ -9,15 +8,12 @@ using MiriVan.ViewModels;
 using FFImageLoading.Transformations;
 using Plugin.DeviceInfo;
 using Plugin.LocalNotification;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZXing;
 using ZXing.Net.Mobile.Forms;
-using static MiriVan.Views.DaySelectorPage;
 using Device = Xamarin.Forms.Device;
 
 namespace MiriVan.Views {
@@ -187,7 +183,7 @@ namespace MiriVan.Views {
 
 				var tile = new MainPageTile(tileData);
 				Tiles.Add(tile);
-				tile.Clicked += (o, e) => OnMySalonClicked(o, e);
+				tile.Clicked += (o, e) => OnMySalonClicked(o, e, shoplink);
 				return tile;
 			}
 			else if (type == MainPageTile.MainPageTileType.LOYALTY) {
@@ -216,7 +212,7 @@ namespace MiriVan.Views {
 
 				var tile = new MainPageTile(tileData);
 				Tiles.Add(tile);
-				tile.Clicked += (o, e) => OnLoyaltyClicked(o, e);
+				tile.Clicked += (o, e) => LoyaltyTapped(o, e, isCll);
 				return tile;
 			}
 			else if (type == MainPageTile.MainPageTileType.POINTS) {
@@ -249,7 +245,7 @@ namespace MiriVan.Views {
 
 				var tile = new MainPageTile(tileData);
 				Tiles.Add(tile);
-				tile.Clicked += (o, e) => OnPointsClicked(o, e);
+				tile.Clicked += CreatePointsTileTapped(tileData);
 				return tile;
 			}
 			else if (type == MainPageTile.MainPageTileType.GIFTCARDS) {
@@ -300,7 +296,7 @@ namespace MiriVan.Views {
 
 				var tile = new MainPageTile(tileData);
 				Tiles.Add(tile);
-				tile.Clicked += (o, e) => OnGiftCardsClicked(o, e);
+				tile.Clicked += (o, e) => ShopTapped(o, e, shoplink, isHob);
 				return tile;
 			}
 			else if (type == MainPageTile.MainPageTileType.SHOP) {
@@ -355,7 +351,7 @@ namespace MiriVan.Views {
 
 				var tile = new MainPageTile(tileData);
 				Tiles.Add(tile);
-				tile.Clicked += (o, e) => OnShopClicked(o, e);
+				tile.Clicked += (o, e) => OnShopClicked(o, e, shoplink);
 				return tile;
 			}
 			else if (type == MainPageTile.MainPageTileType.MY_BOOKINGS) {
@@ -377,7 +373,7 @@ namespace MiriVan.Views {
 
 				var tile = new MainPageTile(tileData, App.AccountCode == "bar001" && !App.IsJALMETRAApp);
 				Tiles.Add(tile);
-				tile.Clicked += (o, e) => OnBookingsClicked(o, e);
+				tile.Clicked += (o, e) => BookTapped(o, e);
 				return tile;
 			}
 			else if (type == MainPageTile.MainPageTileType.MY_ACCOUNT) {
@@ -466,7 +462,7 @@ namespace MiriVan.Views {
 
 				var tile = new MainPageTile(tileData);
 				Tiles.Add(tile);
-				tile.Clicked += (o, e) => OnMeetTheTeam(o, e);
+				tile.Clicked += (o, e) => OnMeetTheTeam(o, e, shoplink);
 				return tile;
 			}
 			else if (type == MainPageTile.MainPageTileType.OFFERS) {
@@ -481,7 +477,7 @@ namespace MiriVan.Views {
 
 				var tile = new MainPageTile(tileData);
 				Tiles.Add(tile);
-				tile.Clicked += (o, e) => OnOffersClicked(o, e);
+				tile.Clicked += (o, e) => OpenShop(o, shoplink);
 				return tile;
 			}
 			else if (type == MainPageTile.MainPageTileType.COLOUR) {
@@ -496,7 +492,7 @@ namespace MiriVan.Views {
 
 				var tile = new MainPageTile(tileData);
 				Tiles.Add(tile);
-				tile.Clicked += (o, e) => OnColourClicked(o, e);
+				tile.Clicked += (o, e) => OnCheckoutTap(o, e, shoplink);
 				return tile;
 			}
 			else if (type == MainPageTile.MainPageTileType.EXTERNAL) {
@@ -553,7 +549,7 @@ namespace MiriVan.Views {
 				// Unlike the other tiles, this passes the "bar001" flag even in the JALMETRA app.
 				var tile = new MainPageTile(tileData, App.AccountCode == "bar001");
 				Tiles.Add(tile);
-				tile.Clicked += (o, e) => OnExternalClicked(o, e);
+				tile.Clicked += (o, e) => OnShopTap(o, e, shoplink, isHob, isHobMan);
 				return tile;
 			}
 			else if (type == MainPageTile.MainPageTileType.REFRESHMENTS) {
@@ -568,7 +564,7 @@ namespace MiriVan.Views {
 
 				var tile = new MainPageTile(tileData);
 				Tiles.Add(tile);
-				tile.Clicked += (o, e) => OnRefreshmentsClicked(o, e);
+				tile.Clicked += (o, e) => OnPhotoTap(o, e);
 				return tile;
 			}
 			else if (type == MainPageTile.MainPageTileType.SOCIAL) {
@@ -602,7 +598,7 @@ namespace MiriVan.Views {
 
 				var tile = new MainPageTile(tileData);
 				Tiles.Add(tile);
-				tile.Clicked += (o, e) => OnCoursesClicked(o, e);
+				tile.Clicked += (o, e) => OnCourseTap(o, e);
 				return tile;
 			}
 			else {
@@ -648,7 +644,7 @@ namespace MiriVan.Views {
 
 				var tile = new MainPageTile(tileData);
 				Tiles.Add(tile);
-				tile.Clicked += (o, e) => OnBookNowClicked(o, e);
+				tile.Clicked += (o, e) => Order_Clicked(o, e, shoplink, isLeo, isCllTips, isWooTips);
 				return tile;
 			}
 		}
@@ -664,6 +660,69 @@ namespace MiriVan.Views {
 				ViewModel.GieStateChanged -= GieBookNow;
 				await Navigation.PushAsync(new BrowseServicesPage(ViewModel.Base));
 			}
+		}
+
+		/// <summary>
+		/// Opens the salon popup of the configured kind, as the header logo does. For gie001 the
+		/// tile carries a salon id: that salon becomes the home salon, and GieBookNow opens the
+		/// services once the page has reloaded.
+		/// </summary>
+		private async void OnMySalonClicked(object sender, EventArgs e, string shoplink) {
+			if (App.AccountCode == "gie001" && !string.IsNullOrEmpty(shoplink)) {
+				if (shoplink != LocalStorageService.SelectedSalonIDStorage.Get()) {
+					LocalStorageService.SelectedSalonIDStorage.Save(shoplink);
+					ViewModel.Base.Basket?.RemoveAll();
+				}
+				ViewModel.GieStateChanged += GieBookNow;
+				InteractionsTapped(sender, e);
+			}
+			else if (App.AccountCode == "leo001" || App.mySalonPopUpType == App.MySalonPopUpType.LEO) {
+				await PopupNavigation.Instance.PushAsync(new PopUps.LEO_MySalonPopUp(ViewModel.Base));
+			}
+			else if (App.mySalonPopUpType == App.MySalonPopUpType.ALT) {
+				await PopupNavigation.Instance.PushAsync(new PopUps.ALT_MySalonPopUp(ViewModel.Base));
+			}
+			else {
+				await PopupNavigation.Instance.PushAsync(new PopUps.MySalonPopUp(ViewModel.Base));
+			}
+		}
+
+		/// <summary>
+		/// The shop link opens in the browser; an empty link (no shop yet) makes the tap do nothing.
+		/// </summary>
+		private async void OnShopClicked(object sender, EventArgs e, string shoplink) {
+			if (!string.IsNullOrEmpty(shoplink)) {
+				await Launcher.OpenAsync(shoplink);
+			}
+		}
+
+		private async void OnMyAccountClicked(object sender, EventArgs e) {
+			await Navigation.PushAsync(new MyDetailsPage(ViewModel.Base));
+		}
+
+		private async void OnLoginClicked(object sender, EventArgs e) {
+			await Navigation.PushAsync(new LoginPage(ViewModel.Base));
+		}
+
+		private async void OnRegister(object sender, EventArgs e) {
+			await Navigation.PushAsync(new RegisterPage(ViewModel.Base));
+		}
+
+		/// <summary>
+		/// A tile given a link opens the salon's own team page in the browser; otherwise the team
+		/// page of the app opens.
+		/// </summary>
+		private async void OnMeetTheTeam(object sender, EventArgs e, string shoplink) {
+			if (!string.IsNullOrEmpty(shoplink)) {
+				await Launcher.OpenAsync(shoplink);
+			}
+			else {
+				await Navigation.PushAsync(new MeetTheTeamPage(ViewModel.Base));
+			}
+		}
+
+		private async void OnSocialClicked(object sender, EventArgs e) {
+			await PopupNavigation.Instance.PushAsync(new PopUps.SocialPopUp(ViewModel.Base));
 		}
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using MiriVan.Controls;
 using MiriVan.Models;
-using MiriVan.Styles;
 using MiriVan.Views.PopUps;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -13,10 +12,8 @@ namespace MiriVan.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainPage2 : BasePage
     {
-        public MainPage2()
-        {
-            InitializeComponent();
-        }
+        PageTitle PageTitle;
+        Grid MainGrid;
 
         /// <summary>
         /// Builds the page in code: a two-row grid with the hidden title in the auto-sized row and

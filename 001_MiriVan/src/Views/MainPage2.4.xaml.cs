@@ -3,9 +3,7 @@ using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
-using MiriVan.Helpers;
 using MiriVan.Models;
-using MiriVan.Views.Base;
 
 namespace MiriVan.Views
 {
@@ -15,7 +13,7 @@ namespace MiriVan.Views
         /// Chooses between an external link and the in-app offers page by account code. The first
         /// matching branch wins.
         /// </summary>
-        private async void OpenShop(object sender)
+        private async void OpenShop(object sender, string shoplink)
         {
             // For these three accounts an empty shoplink falls through the later branches and
             // lands on OffersPage.
@@ -45,7 +43,7 @@ namespace MiriVan.Views
         /// Branch order matters. hab002 is checked first, and isHobMan before isHob, so when both
         /// flags are set the offers page wins.
         /// </summary>
-        private async void OnShopTap(object sender, EventArgs e)
+        private async void OnShopTap(object sender, EventArgs e, string shoplink, bool isHob, bool isHobMan)
         {
             if (App.AccountCode == "hab002")
             {
@@ -142,7 +140,7 @@ namespace MiriVan.Views
             }
         }
 
-        private async void OnCheckoutTap(object sender, EventArgs e)
+        private async void OnCheckoutTap(object sender, EventArgs e, string shoplink)
         {
             // Checkout needs a link. Without one the tap is ignored.
             if (!string.IsNullOrEmpty(shoplink))

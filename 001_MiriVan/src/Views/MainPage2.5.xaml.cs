@@ -1,9 +1,8 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using MiriVan.Controls.MainPageTile;
+using static MiriVan.Controls.MainPageTile;
 using Rg.Plugins.Popup.Services;
-using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -12,9 +11,9 @@ using Rg.Plugins.Popup.Pages;
 
 namespace MiriVan.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainPage2 : BasePage
     {
+#if false // another version: its MainPageTileData has Icon and Tapped; nothing calls it
         /// <summary>
         /// Assigning Tapped replaces any earlier handler rather than adding to it.
         /// </summary>
@@ -24,7 +23,8 @@ namespace MiriVan.Views
             tileData.Title = tileTitle;
             tileData.Tapped = tileTapped;
         }
-        private async void LoyaltyTapped(object s, EventArgs e)
+#endif
+        private async void LoyaltyTapped(object s, EventArgs e, bool isCll)
         {
             // Order matters: the app-wide check and isCll are tested before any account code, so
             // those builds never reach the per-account branches.
@@ -128,7 +128,7 @@ namespace MiriVan.Views
         }
 
 
-        private async void ShopTapped(object s, EventArgs e)
+        private async void ShopTapped(object s, EventArgs e, string shoplink, bool isHob)
         {
             if (App.IsJALMETRAApp)
             {

@@ -9,10 +9,9 @@ using Xamarin.Forms.Xaml;
 
 namespace MiriVan.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainPage2 : BasePage
     {
-        private async void Order_Clicked(object sender, EventArgs e)
+        private async void Order_Clicked(object sender, EventArgs e, string shoplink, bool isLeo, bool isCllTips, bool isWooTips)
         {
 
 
@@ -26,7 +25,7 @@ namespace MiriVan.Views
 
             if(App.IsJALMETRAApp)
             {
-                await bzn.Navigation.PushAsync(new BrowseServicesPage(bzn.ViewModel.Base));
+                await Navigation.PushAsync(new BrowseServicesPage(ViewModel.Base));
                 return;
             }
             if (isLeo || App.AccountCode == "vgl001"
@@ -43,11 +42,11 @@ namespace MiriVan.Views
             {
                 // isLeo and these accounts get ServicesPage with Success set to false; all other
                 // accounts browse services.
-                await bzn.Navigation.PushAsync(new ServicesPage(bzn.ViewModel.Base, new BoolPlusString() { Success = false } ));
+                await Navigation.PushAsync(new ServicesPage(ViewModel.Base, new BoolPlusString() { Success = false } ));
             }
             else
             {
-                await bzn.Navigation.PushAsync(new BrowseServicesPage(bzn.ViewModel.Base));
+                await Navigation.PushAsync(new BrowseServicesPage(ViewModel.Base));
             }
 
 

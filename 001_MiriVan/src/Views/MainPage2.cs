@@ -1,26 +1,16 @@
 using MiriVan.Controls;
 using MiriVan.Models;
-using MiriVan.Models.Data;
-using MiriVan.Resources.Base;
-using MiriVan.Resources.Localization;
 using MiriVan.Services;
-using MiriVan.Services.Booking;
 using static MiriVan.Services.Constants;
-using MiriVan.ViewModel;
 using MiriVan.Views.PopUps;
 using FFImageLoading.Forms;
 using Rg.Plugins.Popup.Services;
-using Stripe;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
-using static MiriVan.Controls.CouponListView;
-using static MiriVan.Controls.VoucherListRedeemView;
-using static MiriVan.ViewModel.Base;
-using static Android.Text.Layout;
 using Application = Xamarin.Forms.Application;
 using Grid = Xamarin.Forms.Grid;
 
@@ -116,7 +106,7 @@ namespace MiriVan.Views
                 // This branch needs an online shop, gift cards not hidden, and at least one
                 // denomination. With all three, gift cards and shop share one small row. With only
                 // one of them, that tile takes a full big row. With neither, no row is added.
-                if (data.HasOnlineShop && ViewModel.Base.CoreData.Settings.GiftCardType != SettingsData.GiftCardTypeEnum.NotVisible && data.SalonGiftCards.Denomination.Count > 0)
+                if (data.HasOnlineShop && ViewModel.Base.CoreData.Settings.GiftCardType != GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0)
                 {
                     MainGrid.RowDefinitions.Add(new RowDefinition() { Height = small_tile_height });
                     MainGrid.Children.Add(new Grid()
@@ -141,7 +131,7 @@ namespace MiriVan.Views
                     MainGrid.Children.Add(
                         GetTile(MainPageTile.MainPageTileType.SHOP, big_tile_width, big_tile_height, shop_lnk), 0, MainGrid.Children.Count);
                 }
-                else if (ViewModel.Base.CoreData.Settings.GiftCardType != SettingsData.GiftCardTypeEnum.NotVisible && data.SalonGiftCards.Denomination.Count > 0)
+                else if (ViewModel.Base.CoreData.Settings.GiftCardType != GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0)
                 {
 
                     MainGrid.RowDefinitions.Add(new RowDefinition() { Height = big_tile_height });
@@ -1097,7 +1087,7 @@ namespace MiriVan.Views
 
                     // The external gift card tile appears only when the in-app gift card type is
                     // hidden, so the two never show together.
-                    if (App.AccountCode == "tsy001" && ViewModel.Base.CoreData.Settings.GiftCardType == SettingsData.GiftCardTypeEnum.NotVisible)
+                    if (App.AccountCode == "tsy001" && ViewModel.Base.CoreData.Settings.GiftCardType == GiftCardType.DISABLED)
                     {
                         MainGrid.RowDefinitions.Add(new RowDefinition() { Height = big_tile_height });
                         MainGrid.Children.Add(GetTile(MainPageTile.MainPageTileType.GIFTCARDS, big_tile_width, big_tile_height, "https://www.salon-eight.example/gift-vouchers"), 0, MainGrid.Children.Count);
@@ -1323,7 +1313,7 @@ namespace MiriVan.Views
                         topGrid.Children.Add(GetTile(MainPageTile.MainPageTileType.OFFERS, small_tile_width, small_tile_height, "https://www.salon-fifteen.example/news"), 1, 0);
                         MainGrid.Children.Add(topGrid, 0, MainGrid.Children.Count);
                     }
-                    else if ((data.HasOnlineShop && ViewModel.Base.CoreData.Settings.GiftCardType != SettingsData.GiftCardTypeEnum.NotVisible && data.SalonGiftCards.Denomination.Count > 0 &&
+                    else if ((data.HasOnlineShop && ViewModel.Base.CoreData.Settings.GiftCardType != GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0 &&
                              App.AccountCode != "tbe002" && App.AccountCode != "dgh002" && App.AccountCode != "mci001" && App.AccountCode != "kkh001" && App.AccountCode != "dac001") || App.IsPromoApp)
                     {
                         MainGrid.RowDefinitions.Add(new RowDefinition() { Height = small_tile_height });
@@ -1401,7 +1391,7 @@ namespace MiriVan.Views
                         MainGrid.Children.Add(
                             GetTile(MainPageTile.MainPageTileType.SHOP, big_tile_width, big_tile_height, lnk), 0, MainGrid.Children.Count);
                     }
-                    else if (ViewModel.Base.CoreData.Settings.GiftCardType != SettingsData.GiftCardTypeEnum.NotVisible && data.SalonGiftCards.Denomination.Count > 0 &&
+                    else if (ViewModel.Base.CoreData.Settings.GiftCardType != GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0 &&
                              App.AccountCode != "spi005" && App.AccountCode != "tbe002" && App.AccountCode != "hus002" && App.AccountCode != "asa001" && App.AccountCode != "kkh001" && App.AccountCode != "zap001" &&
                              App.AccountCode != "dgh002" && App.AccountCode != "mci001" && App.AccountCode != "dac001")
                     {

@@ -74,10 +74,7 @@ namespace MiriVan.Views
                         };
                         // Retry re-runs the view model's load; its state events bring the page
                         // back through Loading.
-                        button.Clicked += (object sender, EventArgs e) =>
-                        {
-                            ViewModel.OnAppearing();
-                        };
+                        button.Clicked += ImageButton_Clicked;
 						MainGrid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Star });
 
 						MainGrid.Children.Add(button);
@@ -145,17 +142,17 @@ namespace MiriVan.Views
 						break;
                     case PageStateType.Success:
 
-                        // Tiles are drawn first and then faded in one by one; with 300 ms between
-                        // each, five tiles take about 1.5 seconds to all appear.
+                        // Tiles are drawn first (scaled to zero and turned away) and then unfolded one
+                        // by one; with 300 ms between each, five tiles take about 1.5 seconds to all appear.
                         await DrawTiles(e.Data);
 
 						foreach (var tile in Tiles)
 						{
-							// The fade is started on the main thread and not awaited, so the delay
+							// The unfold is started on the main thread and not awaited, so the delay
 							// alone sets the pace between tiles.
 							Device.BeginInvokeOnMainThread(() =>
 							{
-								tile.FadeTo(1, 300);
+								AnimateStarClicked(tile);
 							});
 
 							await Task.Delay(300);
@@ -163,12 +160,11 @@ namespace MiriVan.Views
 						break;
 					case PageStateType.SelectSalon:
 						var page = new SelectSalonPage(ViewModel.Base);
-						page.Completed += (object sender, EventArgs e) =>
+						page.Completed += async (object sender, EventArgs e) =>
 						{
-							// State is set directly rather than through SetState, so returning
-							// from salon selection redraws nothing; it only lets a later Success
-							// event count as a repeat.
-							State = PageStateType.Success;
+							// Returning from salon selection loads the page again for the chosen
+							// salon, through Loading to Success or Error.
+							await ViewModel.GetData("", true);
 						};
                         await Navigation.PushAsync(page);
                         break;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using MiriVan.Controls;
-using MiriVan.Helpers;
 using MiriVan.Models;
 using static MiriVan.Services.Constants;
 using MiriVan.ViewModels;

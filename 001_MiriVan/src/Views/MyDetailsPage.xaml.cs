@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Extensions = MiriVan.Services.Extensions;
 
 namespace MiriVan.Views
 {
@@ -186,7 +185,7 @@ namespace MiriVan.Views
                 {
                     // A failure with no specific field leaves the page and returns to the
                     // navigation root.
-                    case LoginFormFieldType.None:
+                    case LoginFormFieldType.NONE:
                         Navigation.PopToRootAsync();
                         break;
                     case LoginFormFieldType.Firstname:

@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MiriVan.Views
 {
-	[XamlFilePath("Views/RegisterPage.xaml")]
 	public partial class RegisterPage : BasePage
 	{
 

@@ -1,13 +1,11 @@
 using Rg.Plugins.Popup.Services;
 using MiriVan.Models;
-using MiriVan.Models.Requests;
 using MiriVan.ViewModels;
 using MiriVan.Views.PopUps;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using MiriVan.Models.EpagApi;
 
 namespace MiriVan.Views
 {

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using MiriVan.Models;
 using MiriVan.Services;
-using MiriVan.Helpers;
 using System.Timers;
 using MiriVan.ViewModels;
 using static MiriVan.Services.Constants;

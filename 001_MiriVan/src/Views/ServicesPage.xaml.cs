@@ -3,6 +3,7 @@ using MiriVan.Models;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using MiriVan.ViewModels;
 using MiriVan.Views.PopUps;
 using Rg.Plugins.Popup.Services;
@@ -436,7 +437,7 @@ namespace MiriVan.Views
 
                     // The header item is added after the category view so both lists hold the same
                     // names in the same order.
-                    CatHeader.AddItem(cat.CategoryName.Trim());
+                    CatHeader.AddItem(cat.CategoryName.Trim(), false);
 
                 }
 

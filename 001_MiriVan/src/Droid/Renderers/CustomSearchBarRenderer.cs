@@ -3,6 +3,8 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(SearchBar), typeof(MiriVan.Droid.Renderers.CustomSearchBarRenderer))]
+
 namespace MiriVan.Droid.Renderers
 {
     public class CustomSearchBarRenderer : SearchBarRenderer

@@ -1,5 +1,4 @@
 using MiriVan.Controls;
-using MiriVan.Helpers.Utils;
 using MiriVan.Models;
 using static MiriVan.Services.Constants;
 using FFImageLoading.Forms;

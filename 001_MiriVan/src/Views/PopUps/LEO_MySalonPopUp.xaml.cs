@@ -62,7 +62,7 @@ public partial class LEO_MySalonPopUp
         };
         foreach (var item in contacts)
         {
-            contactGrid.ColumnDefinitions.Add(new ColumnDefinition(GridLength.Auto));
+            contactGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
             var img = new Controls.TintedImage
             {
                 Source = item.ImgSrc,
@@ -110,7 +110,7 @@ public partial class LEO_MySalonPopUp
 
         foreach (var item in social)
         {
-            followGrid.ColumnDefinitions.Add(new ColumnDefinition(GridLength.Auto));
+            followGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
             var img = new Controls.TintedImage
             {
                 Source = item.ImgSource,
@@ -185,7 +185,7 @@ public partial class LEO_MySalonPopUp
         {
             //Day Start 
             var insIndex = i != days.Count ? i : 0;
-            openGrid.RowDefinitions.Add(new RowDefinition(GridLength.Auto));
+            openGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             openGrid.Children.Add(new StackLayout
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -215,7 +215,7 @@ public partial class LEO_MySalonPopUp
             // so no divider trails the list. With one entry only that row is drawn and no divider.
             if (insIndex > 0)
             {
-                openGrid.RowDefinitions.Add(new RowDefinition(GridLength.Auto));
+                openGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
                 openGrid.Children.Add(new BoxView
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,

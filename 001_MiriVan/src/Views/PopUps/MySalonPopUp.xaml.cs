@@ -1,5 +1,4 @@
 using Rg.Plugins.Popup.Enums;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using System;

@@ -5,7 +5,6 @@ using MiriVan.Controls;
 using MiriVan.Models;
 using static MiriVan.Services.Constants;
 using MiriVan.ViewModels;
-using FFImageLoading.Svg.Forms;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;

@@ -1,0 +1,9 @@
+namespace MiriVan.Models
+{
+    /// <summary>
+    /// The salon's address in the home salon pop-up model.
+    /// </summary>
+    public class HomeSalonAddress
+    {
+    }
+}

@@ -1,0 +1,78 @@
+// Test harness: a booking server stand-in on a free loopback port, and the app started through its
+// MainActivity on the phone stand-in, as the README's start command joins them.
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MiriVan.Tests
+{
+    public static class Harness
+    {
+        /// <summary>Starts a fresh booking server (its own in-memory state) and points the app's and the phone's settings at it.</summary>
+        public static string StartServer()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            new Thread(() => BookingServer.Program.Main(new[] { "--urls", $"http://127.0.0.1:{port}" })) { IsBackground = true }.Start();
+            for (int i = 0; i < 200; i++)
+            {
+                try { using var c = new TcpClient("127.0.0.1", port); break; }
+                catch (SocketException) { Thread.Sleep(50); }
+            }
+            string url = $"http://127.0.0.1:{port}/";
+            Environment.SetEnvironmentVariable("MIRIVAN_API_URL", url);
+            Environment.SetEnvironmentVariable("PHONE_REMOTE_ROUTE", $"127.0.0.1:{port}");
+            return url;
+        }
+
+        /// <summary>A new phone storage folder (a first run) unless one is given (a restart).</summary>
+        public static string NewStorage()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "miri-phone-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        public static async Task<PhoneScreen> Launch(string storage = null)
+        {
+            Environment.SetEnvironmentVariable("PHONE_STORAGE", storage ?? NewStorage());
+            return await PhoneScreen.Launch(typeof(MiriVan.Droid.MainActivity).Assembly);
+        }
+
+        /// <summary>A fresh server and the app on it, the home salon chosen when the app asks.</summary>
+        public static async Task<PhoneScreen> Start(string salon = null)
+        {
+            StartServer();
+            var phone = await Launch();
+            if (salon != null)
+                await phone.Run("tap " + salon);
+            return phone;
+        }
+
+        public static async Task<string> Post(string endpoint, params (string, string)[] fields)
+        {
+            using var http = new HttpClient();
+            var content = new FormUrlEncodedContent(fields.Select(f => new KeyValuePair<string, string>(f.Item1, f.Item2)).Append(new("tokenid", "test")));
+            var res = await http.PostAsync(Environment.GetEnvironmentVariable("MIRIVAN_API_URL") + endpoint, content);
+            return await res.Content.ReadAsStringAsync();
+        }
+
+        /// <summary>The number the screen gave the first tappable line holding the text.</summary>
+        public static string Number(string screen, string text)
+        {
+            foreach (var line in screen.Split('\n'))
+            {
+                var m = Regex.Match(line, @"\[(\d+)\]");
+                if (m.Success && line.Contains(text))
+                    return m.Groups[1].Value;
+            }
+            throw new Xunit.Sdk.XunitException($"No numbered view with '{text}' on the screen:\n{screen}");
+        }
+    }
+}
