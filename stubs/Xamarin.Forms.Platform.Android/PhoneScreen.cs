@@ -206,7 +206,26 @@ namespace Xamarin.Forms.Platform.Android
 					changed = true;
 				}
 			}
+			foreach (var p in now)
+				Guard(() => LayOut(p));
 			return changed;
+		}
+
+		// Android's bars in dp: status bar, navigation bar, and a NavigationPage's toolbar.
+		const double StatusBar = 24, NavigationBar = 48, Toolbar = 56;
+
+		/// <summary>Gives a shown page its size on the screen (as the Android platform's layout does), which sends it SizeAllocated.</summary>
+		static void LayOut(Page page)
+		{
+			var screen = Device.Info.ScaledScreenSize;
+			double top = StatusBar;
+			if (page.Parent is NavigationPage nav && NavigationPage.GetHasNavigationBar(page))
+				top += Toolbar;
+			var bounds = page is PopupPage
+				? new Rectangle(0, 0, screen.Width, screen.Height)
+				: new Rectangle(0, top, screen.Width, screen.Height - top - NavigationBar);
+			if (page.Bounds != bounds)
+				page.Layout(bounds);
 		}
 
 		void Guard(Action action)
