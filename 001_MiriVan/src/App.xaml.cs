@@ -172,33 +172,33 @@ namespace MiriVan
 
             else if (AccountCode == "sak003")
             {
-                Application.Current.Resources["Regfont"] = "GillSansReg";
+                Application.Current.Resources["RegFont"] = "GillSansReg";
                 Application.Current.Resources["BoldFont"] = "GillSansBold";
                 Application.Current.Resources["ItalicFont"] = "GillSansItalic";
             }
             else if(AccountCode == "leo001" || AccountCode == "dem001"){
-                Application.Current.Resources["Regfont"] = "QSIta";
+                Application.Current.Resources["RegFont"] = "QSIta";
                 Application.Current.Resources["BoldFont"] = "QSIta";
                 Application.Current.Resources["ItalicFont"] = "QSIta";
 
             }
             else if(AccountCode == "sck001"){
-                Application.Current.Resources["Regfont"] = "Varela";
+                Application.Current.Resources["RegFont"] = "Varela";
                 Application.Current.Resources["BoldFont"] = "Varela";
                 Application.Current.Resources["ItalicFont"] = "Varela";
             }
             else if (AccountCode == "tay002"){
-                Application.Current.Resources["Regfont"] = "HelLig";
+                Application.Current.Resources["RegFont"] = "HelLig";
                 Application.Current.Resources["BoldFont"] = "Garamond";
                 Application.Current.Resources["ItalicFont"] = "HelLig";
             }
             else if (AccountCode == "bar001")
             {
-                Application.Current.Resources["Regfont"] = "Actor";
+                Application.Current.Resources["RegFont"] = "Actor";
                 Application.Current.Resources["BoldFont"] = "Ivymode";
             }
             else if (AccountCode == "noc001"){
-                Application.Current.Resources["Regfont"] = "OSL";
+                Application.Current.Resources["RegFont"] = "OSL";
                 Application.Current.Resources["BoldFont"] = "OSBOLD";
             }
             else if(AccountCode == "agh001"){
