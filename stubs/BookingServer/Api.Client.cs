@@ -146,7 +146,7 @@ public static partial class Api
     {
         var st = c.Store;
         var email = c.Need("emailaddress", "Please enter your email address");
-        var client = st.ClientByEmail(email) ?? throw new ApiError("There is no account for this email address");
+        var client = st.ClientByEmail(email) ?? throw new ApiError("Invalid email address: there is no account for it");
         st.Outbox.Add(new Note { At = Clock.Now, ClientID = client.Cid, To = client.Email, Text = "Password reset link: reset/" + Store.NewId("R") });
         var msg = $"We have emailed a link to reset your password to {client.Email}";
         return Reply.Ok(new { Message = msg }, msg);

@@ -182,7 +182,7 @@ public static partial class Api
         SubCategoryImage = c.Link(s.SubCategoryImage),
         s.SubCategorySequence,
         ServiceInfo = s.ServiceInfo ?? $"{s.DurationMinutes} mins",
-        DefaultPrice = c.Store.Money(s.Price),
+        DefaultPrice = s.Price.ToString("F2", CultureInfo.InvariantCulture),
         UpgradeServiceID = s.UpgradeServiceID ?? "",
         s.NotBookableByItself,
         ServiceImage = c.Link(s.ServiceImage),

@@ -92,6 +92,34 @@ public static class Billing
             client.SavedCards.Add(new SavedCard { CardID = Store.NewId("card"), Last4 = st.Billing.Last4, ExpirationMonth = st.Billing.ExpMonth, ExpirationYear = st.Billing.ExpYear });
     }
 
+    /// <summary>
+    /// POST v1/tokens (card[number], card[exp_month], card[exp_year], card[cvc]): the card processor turns a new card into a
+    /// token for a later charge (nothing is charged here), or answers 402 with the reason as the processor does.
+    /// </summary>
+    public static IResult CardToken(Dictionary<string, string> form)
+    {
+        string F(string k) => form.TryGetValue(k, out var v) ? v.Trim() : "";
+        var number = new string(F("card[number]").Where(char.IsDigit).ToArray());
+        int.TryParse(F("card[exp_month]"), out var month);
+        int.TryParse(F("card[exp_year]"), out var year);
+        if (year < 100) year += 2000;
+        int sum = 0;
+        for (int i = 0; i < number.Length; i++)
+        {
+            int d = number[number.Length - 1 - i] - '0';
+            sum += i % 2 == 1 ? (d * 2 > 9 ? d * 2 - 9 : d * 2) : d;
+        }
+        var (code, message) = number.Length < 12 || sum % 10 != 0 ? ("incorrect_number", "Your card number is incorrect.")
+            : month < 1 || month > 12 || year > 9998 || new DateTime(year, month, 1).AddMonths(1) <= Clock.Now ? ("expired_card", "Your card has expired.")
+            : !F("card[cvc]").All(char.IsDigit) || F("card[cvc]").Length < 3 ? ("invalid_cvc", "Your card's security code is invalid.")
+            : (null, null);
+        var json = code != null
+            ? JsonConvert.SerializeObject(new { error = new { type = "card_error", code, message } })
+            : JsonConvert.SerializeObject(new { id = "tok_" + Store.NewId("card").Substring(5).ToLowerInvariant(), @object = "token", type = "card", used = false, livemode = false,
+                created = Clock.Unix(Clock.Now), card = new { id = Store.NewId("card"), @object = "card", last4 = number.Substring(number.Length - 4), exp_month = month, exp_year = year } });
+        return Results.Content(json, "application/json; charset=utf-8", Encoding.UTF8, code != null ? 402 : 200);
+    }
+
     public static string GetStripeCards(Ctx c)
     {
         var client = c.Store.ClientById(c.Need("clientid"));

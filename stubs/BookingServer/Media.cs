@@ -191,7 +191,7 @@ public static class SalonDirectory
         var salons = st.Catalog.Salons.Where(s =>
         {
             if (words.Count == 0) return true;
-            var text = string.Join(" ", s.Name, s.Address1, s.Address2, s.Address3, s.Address4, s.PostCode).ToLowerInvariant();
+            var text = string.Join(" | ", s.Name, s.Address1, s.Address2, s.Address3, s.Address4, s.PostCode).ToLowerInvariant();
             return words.Any(w => text.Contains(w) || text.Replace(" ", "").Contains(w.Replace(" ", "")));
         }).Select(s => new
         {

@@ -78,6 +78,10 @@ public static class Program
         if (n >= 2 && segments[n - 2] == "_test" && last == "billing")
             return Json(Billing.TestSet(store, form));
 
+        // The card processor's token call (Stripe's v1/tokens) that the app's card form makes before it pays.
+        if (n >= 2 && segments[n - 2] == "v1" && last == "tokens")
+            return Billing.CardToken(form);
+
         var ctx = new Ctx { Form = form, Store = store, Base = BaseUrl(http, segments, n - 1), Endpoint = last };
         string json;
         try

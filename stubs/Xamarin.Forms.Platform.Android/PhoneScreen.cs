@@ -9,6 +9,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Plugin.LocalNotification;
 using Rg.Plugins.Popup.Pages;
@@ -198,6 +199,9 @@ namespace Xamarin.Forms.Platform.Android
 			}
 			var before = _shown;
 			_shown = now;
+			// A page has its size before it appears (the app's pages read their width in OnAppearing).
+			foreach (var p in now)
+				Guard(() => LayOut(p));
 			foreach (var p in now)
 			{
 				if (!before.Contains(p))
@@ -206,8 +210,6 @@ namespace Xamarin.Forms.Platform.Android
 					changed = true;
 				}
 			}
-			foreach (var p in now)
-				Guard(() => LayOut(p));
 			return changed;
 		}
 
@@ -300,6 +302,7 @@ namespace Xamarin.Forms.Platform.Android
 			public Cell Cell;
 			public int Index;
 			public string Text;
+			public string Href;
 		}
 
 		sealed class Writer
@@ -469,8 +472,17 @@ namespace Xamarin.Forms.Platform.Android
 						w.Line(depth, null, TypeName(ai) + " (busy)");
 					return;
 				case WebView web:
-					w.Line(depth, null, TypeName(web) + " " + WebSource(web.Source));
-					return;
+					{
+						var content = Browse(web);
+						w.Line(depth, null, TypeName(web) + " " + (content?.Url ?? WebSource(web.Source)));
+						foreach (var item in content?.Items ?? new List<KeyValuePair<string, string>>())
+						{
+							var t = item.Value != null ? w.Take(web, enabled) : null;
+							if (t != null) { t.Href = item.Value; t.Text = item.Key; }
+							w.Line(depth + 1, t, (item.Value != null ? "link " : "") + Q(item.Key));
+						}
+						return;
+					}
 				case BoxView box:
 					if (HasTap(box))
 						w.Line(depth, Tap(w, box, enabled, null), TypeName(box));
@@ -840,6 +852,8 @@ namespace Xamarin.Forms.Platform.Android
 
 		string DoTap(Target t)
 		{
+			if (t.Href != null)
+				return FollowLink((WebView)t.Element, t.Href);
 			if (t.Span != null)
 			{
 				foreach (var g in t.Span.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
@@ -966,6 +980,88 @@ namespace Xamarin.Forms.Platform.Android
 			}
 			if (!main.SendBackButtonPressed())
 				return "Back: nothing to go back to (Android would close the app here).";
+			return null;
+		}
+
+		// ---------------------------------------------------------------- web views
+
+		/// <summary>What a web view shows: the page at its address as the phone's browser got it, as text lines and links (Value = address) in page order.</summary>
+		sealed class WebContent
+		{
+			public string Source;
+			public string Url;
+			public readonly List<KeyValuePair<string, string>> Items = new List<KeyValuePair<string, string>>();
+		}
+
+		static readonly ConditionalWeakTable<WebView, WebContent> s_webContent = new ConditionalWeakTable<WebView, WebContent>();
+		static readonly System.Net.Http.HttpClient s_http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(15) };
+
+		/// <summary>The page a web view shows; a new Source address is loaded.</summary>
+		static WebContent Browse(WebView web)
+		{
+			var url = (web.Source as UrlWebViewSource)?.Url;
+			if (string.IsNullOrEmpty(url))
+				return null;
+			if (!s_webContent.TryGetValue(web, out var content) || content.Source != url)
+			{
+				content = new WebContent { Source = url };
+				s_webContent.AddOrUpdate(web, content);
+				Load(content, url);
+			}
+			return content;
+		}
+
+		/// <summary>Fetches the page (only addresses on this machine are reached) and keeps its text and links; false when it could not be had.</summary>
+		static bool Load(WebContent content, string url)
+		{
+			content.Url = url;
+			content.Items.Clear();
+			string html;
+			try
+			{
+				var uri = new Uri(url);
+				if (!uri.IsLoopback)
+					throw new InvalidOperationException("not on this machine");
+				html = Task.Run(async () => await (await s_http.GetAsync(uri)).Content.ReadAsStringAsync()).GetAwaiter().GetResult();
+			}
+			catch (Exception)
+			{
+				content.Items.Add(new KeyValuePair<string, string>("Web page not available: " + url, null));
+				return false;
+			}
+			const RegexOptions opts = RegexOptions.Singleline | RegexOptions.IgnoreCase;
+			var body = Regex.Match(html, @"<body[^>]*>(.*)</body>", opts);
+			var text = Regex.Replace(body.Success ? body.Groups[1].Value : html, @"<(script|style)[^>]*>.*?</\1>", "", opts);
+			string Plain(string s) => System.Net.WebUtility.HtmlDecode(Regex.Replace(s, "<[^>]+>", ""));
+			void AddText(string s)
+			{
+				s = Regex.Replace(s, @"<(br|/p|/li|/h\d|/div|/tr|/ul|/ol)[^>]*>", "\n", opts);
+				foreach (var line in Plain(s).Split('\n'))
+					if (!string.IsNullOrWhiteSpace(line))
+						content.Items.Add(new KeyValuePair<string, string>(line.Trim(), null));
+			}
+			int at = 0;
+			foreach (Match m in Regex.Matches(text, @"<a\s[^>]*href\s*=\s*[""']([^""']*)[""'][^>]*>(.*?)</a>", opts))
+			{
+				AddText(text.Substring(at, m.Index - at));
+				at = m.Index + m.Length;
+				var href = new Uri(new Uri(url), System.Net.WebUtility.HtmlDecode(m.Groups[1].Value)).AbsoluteUri;
+				content.Items.Add(new KeyValuePair<string, string>(Plain(m.Groups[2].Value).Trim(), href));
+			}
+			AddText(text.Substring(at));
+			return true;
+		}
+
+		/// <summary>A tap on a link: the web view reports Navigating (the app may cancel it), then loads the address and reports Navigated.</summary>
+		static string FollowLink(WebView web, string href)
+		{
+			var args = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = href }, href);
+			((IWebViewController)web).SendNavigating(args);
+			if (args.Cancel || !s_webContent.TryGetValue(web, out var content))
+				return null;
+			bool loaded = Load(content, href);
+			((IWebViewController)web).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = href }, href,
+				loaded ? WebNavigationResult.Success : WebNavigationResult.Failure));
 			return null;
 		}
 

@@ -183,6 +183,7 @@ namespace MiriVan.Models
             if (Data.Type != Basket_Type.Appointment)
                 Data.ResetBasketData(Basket_Type.Appointment);
             Data.Appointments.ApptItems = appoointments;
+            Data.Appointments.RescheduleID = null;
             Changed(resetApptState: true);
         }
 

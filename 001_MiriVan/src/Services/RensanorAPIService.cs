@@ -88,6 +88,8 @@ namespace MiriVan.Services
           {
             string jsonResult = response.Content.ReadAsStringAsync().Result;
             BASE_API_Response apiRes = await Task.Run(() => { return JsonConvert.DeserializeObject<BASE_API_Response>(jsonResult); });
+            // An error answer also carries a Message (the reason), which is no token.
+            if (!apiRes.Status.ToLower().Contains("success")) { throw new Exception(); }
             // If Message is null, null is returned here and not "".
             return apiRes.Message;
           }

@@ -308,7 +308,7 @@ namespace MiriVan.Views
                     // right.
                     subTotalRow.Children.Add(new Label
                     {
-                        Text = (ViewModel.Base.Basket.Data.Appointments.State != Basket_AppointmentState.NoDate || ViewModel.Base.CoreData.Settings.FromPriceEnabledOnline) ?
+                        Text = (ViewModel.Base.Basket.Data.Appointments.State == Basket_AppointmentState.NoDate && ViewModel.Base.CoreData.Settings.FromPriceEnabledOnline) ?
                         "From " + MiriVan.Services.Constants.AppConstants.GetCurrency() + subTotalPrice.ToString("F") :
                         MiriVan.Services.Constants.AppConstants.GetCurrency() + subTotalPrice.ToString("F"),
                         VerticalTextAlignment = Xamarin.Forms.TextAlignment.Start,
