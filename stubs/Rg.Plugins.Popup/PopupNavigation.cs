@@ -38,6 +38,7 @@ namespace Rg.Plugins.Popup.Services
     {
         readonly object locker = new object();
         readonly List<PopupPage> popupStack = new List<PopupPage>();
+        readonly HashSet<PopupPage> closing = new HashSet<PopupPage>();
 
         public event EventHandler<PopupNavigationEventArgs> Pushed;
         public event EventHandler<PopupNavigationEventArgs> Popped;
@@ -90,16 +91,26 @@ namespace Rg.Plugins.Popup.Services
             return Task.WhenAll(pages.Select(p => RemovePageAsync(p, animate)));
         }
 
-        public Task RemovePageAsync(PopupPage page, bool animate = true)
+        public async Task RemovePageAsync(PopupPage page, bool animate = true)
         {
             if (page == null)
                 throw new ArgumentNullException(nameof(page));
             lock (locker)
             {
-                if (!popupStack.Remove(page))
+                if (!popupStack.Contains(page))
                     throw new InvalidOperationException("The page has not been pushed yet or has been removed already");
+                // A page being closed stays on the stack until it has closed, as during the real closing
+                // animation; closing it again meanwhile does nothing.
+                if (!closing.Add(page))
+                    return;
             }
-            return OnMainThread(() =>
+            await Task.Yield();
+            lock (locker)
+            {
+                popupStack.Remove(page);
+                closing.Remove(page);
+            }
+            await OnMainThread(() =>
             {
                 page.SendDisappearing();
                 page.Parent = null;

@@ -128,6 +128,8 @@ namespace MiriVan.Tests
             screen = await AnswerQuestions(phone, right: true);
             Assert.Contains("== popup SelectTMPopUp", screen);
             screen = await phone.Run("tap Ben");
+            Assert.Contains("other accompanying service which has been added to your basket automatically", screen);
+            screen = await phone.Run("tap OK");
             Assert.Contains("GO TO BASKET  (3)", screen);
             Assert.Matches(@"TintedImage basket_alt\s+Label ""3""", screen);
 
@@ -136,6 +138,19 @@ namespace MiriVan.Tests
             Assert.Matches(@"""Cut & Blow Dry""\s+Label ""£55.00""\s+Label ""with Anna""", screen);
             Assert.Matches(@"""Full Head Colour""\s+Label ""£85.00""\s+Label ""with Ben""", screen);
             Assert.Matches(@"""Toner""\s+Label ""£20.00""", screen);
+        }
+
+        [Fact]
+        public async Task AServiceWithTwoRequiredAddOnsAsksWhichAndAddsTheOneChosen()
+        {
+            var phone = await LoggedIn();
+            await phone.Run("tap " + Above(phone.Render(), "CachedImage BOOKNOW"));
+            await Add(phone, "Balayage");
+            await AnswerQuestions(phone, right: true);
+            var screen = await phone.Run("tap Anna");
+            Assert.Contains("== popup SelectMandatoryServicePopUp", screen);
+            screen = await phone.Run("tap Gloss");
+            Assert.Contains("GO TO BASKET  (2)", screen);
         }
 
         [Fact]
