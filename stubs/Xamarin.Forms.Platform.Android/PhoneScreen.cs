@@ -228,6 +228,27 @@ namespace Xamarin.Forms.Platform.Android
 				: new Rectangle(0, top, screen.Width, screen.Height - top - NavigationBar);
 			if (page.Bounds != bounds)
 				page.Layout(bounds);
+			if (EnablePlatform(page) && page.Width > 0)
+				page.ForceLayout();
+		}
+
+		static readonly PropertyInfo s_isPlatformEnabled = typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+
+		/// <summary>
+		/// Marks the views of a shown page as having their native views (Android makes a renderer for each), which is
+		/// what lets Xamarin.Forms measure and lay them out. True when a view was new.
+		/// </summary>
+		static bool EnablePlatform(Element element)
+		{
+			bool changed = false;
+			if (element is VisualElement view && !(bool)s_isPlatformEnabled.GetValue(view))
+			{
+				s_isPlatformEnabled.SetValue(view, true);
+				changed = true;
+			}
+			foreach (var child in ((IElementController)element).LogicalChildren)
+				changed |= EnablePlatform(child);
+			return changed;
 		}
 
 		void Guard(Action action)

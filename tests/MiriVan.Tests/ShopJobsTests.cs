@@ -8,8 +8,15 @@ using ZXing.Net.Mobile.Forms;
 namespace MiriVan.Tests
 {
     /// <summary>Jobs 12-16: gift cards, my gift cards, loyalty, courses and the shop link, typed on the phone against the booking server stand-in.</summary>
-    public class ShopJobsTests
+    public class ShopJobsTests : IDisposable
     {
+        /// <summary>Leaves no popup over the next test's launch.</summary>
+        public void Dispose()
+        {
+            if (PopupNavigation.Instance.PopupStack.Count > 0)
+                Device.InvokeOnMainThreadAsync(() => PopupNavigation.Instance.PopAllAsync()).Wait();
+        }
+
         /// <summary>A fresh server and app (no popup left over from an earlier launch), the home salon chosen.</summary>
         static async Task<PhoneScreen> Start(string salon)
         {
