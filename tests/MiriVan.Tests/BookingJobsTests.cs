@@ -2,7 +2,6 @@
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 
@@ -15,9 +14,6 @@ namespace MiriVan.Tests
         /// <summary>A fresh server, the app on it with the salon chosen, and the seed client logged in.</summary>
         static async Task<PhoneScreen> LoggedIn(string salon = "Miri Van Soho")
         {
-            // Popups are the library's static stack: none is left over from an earlier launch.
-            if (PopupNavigation.Instance.PopupStack.Count > 0)
-                await PopupNavigation.Instance.PopAllAsync(false);
             var phone = await Harness.Start(salon);
             await phone.Run("tap 1");
             var screen = await phone.Run("tap LOG IN");

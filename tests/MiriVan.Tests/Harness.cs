@@ -1,6 +1,10 @@
 // Test harness: a booking server stand-in on a free loopback port, and the app started through its
 // MainActivity on the phone stand-in, as the README's start command joins them.
 using System.Net;
+using System.Reflection;
+using Plugin.LocalNotification;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using Xamarin.Forms.Platform.Android;
@@ -41,6 +45,12 @@ namespace MiriVan.Tests
 
         public static async Task<PhoneScreen> Launch(string storage = null)
         {
+            // A launch is a fresh phone: the popups and notification handlers that an earlier app in this test
+            // process left on the libraries' static state go first.
+            if (PopupNavigation.Instance.PopupStack.Count > 0)
+                await Device.InvokeOnMainThreadAsync(() => PopupNavigation.Instance.PopAllAsync());
+            typeof(NotificationService).GetField(nameof(NotificationService.NotificationActionTapped), BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(LocalNotificationCenter.Current, null);
             Environment.SetEnvironmentVariable("PHONE_STORAGE", storage ?? NewStorage());
             return await PhoneScreen.Launch(typeof(MiriVan.Droid.MainActivity).Assembly);
         }

@@ -1,8 +1,6 @@
 // Jobs 1-7, 17 and 18 (home page, home salon, My salon, log in, register, reset password, log out, My details,
 // reminders) typed on the phone against the booking server stand-in, the app started through its MainActivity.
-using System.Reflection;
 using Plugin.LocalNotification;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 
@@ -12,18 +10,11 @@ namespace MiriVan.Tests
     {
         const string SeedEmail = "client@example.com", SeedPassword = "Passw0rd!";
 
-        /// <summary>
-        /// A fresh server and the app on it with Soho chosen. Popups and notification handlers are static on the
-        /// phone, so those an earlier launch in this process left behind are cleared first.
-        /// </summary>
+        /// <summary>A fresh server and the app on it with Soho chosen.</summary>
         static async Task<PhoneScreen> StartAtSoho(string storage = null)
         {
             Harness.StartServer();
-            typeof(NotificationService).GetField(nameof(NotificationService.NotificationActionTapped), BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(LocalNotificationCenter.Current, null);
             var phone = await Harness.Launch(storage);
-            while (PopupNavigation.Instance.PopupStack.Count > 0)
-                await phone.Run("back");
             await phone.Run("tap Miri Van Soho");
             return phone;
         }

@@ -18,16 +18,12 @@ namespace MiriVan.Tests
         public void Dispose()
         {
             App.AccountCode = "sak003";
-            if (PopupNavigation.Instance.PopupStack.Count > 0)
-                Device.InvokeOnMainThreadAsync(() => PopupNavigation.Instance.PopAllAsync()).Wait();
         }
 
-        /// <summary>A fresh server and the app under the account code (no popup left from an earlier launch), home salon Soho.</summary>
+        /// <summary>A fresh server and the app under the account code, home salon Soho.</summary>
         static async Task<PhoneScreen> StartAs(string accountCode)
         {
             App.AccountCode = accountCode;
-            if (PopupNavigation.Instance.PopupStack.Count > 0)
-                await Device.InvokeOnMainThreadAsync(() => PopupNavigation.Instance.PopAllAsync());
             return await Harness.Start("Miri Van Soho");
         }
 

@@ -1,5 +1,4 @@
 using System.Text.RegularExpressions;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
@@ -8,23 +7,8 @@ using ZXing.Net.Mobile.Forms;
 namespace MiriVan.Tests
 {
     /// <summary>Jobs 12-16: gift cards, my gift cards, loyalty, courses and the shop link, typed on the phone against the booking server stand-in.</summary>
-    public class ShopJobsTests : IDisposable
+    public class ShopJobsTests
     {
-        /// <summary>Leaves no popup over the next test's launch.</summary>
-        public void Dispose()
-        {
-            if (PopupNavigation.Instance.PopupStack.Count > 0)
-                Device.InvokeOnMainThreadAsync(() => PopupNavigation.Instance.PopAllAsync()).Wait();
-        }
-
-        /// <summary>A fresh server and app (no popup left over from an earlier launch), the home salon chosen.</summary>
-        static async Task<PhoneScreen> Start(string salon)
-        {
-            if (PopupNavigation.Instance.PopupStack.Count > 0)
-                await Device.InvokeOnMainThreadAsync(() => PopupNavigation.Instance.PopAllAsync());
-            return await Harness.Start(salon);
-        }
-
         /// <summary>Fills the login page that is showing and submits it.</summary>
         static async Task<string> LogIn(PhoneScreen phone)
         {
@@ -68,7 +52,7 @@ namespace MiriVan.Tests
         [Fact]
         public async Task PostedGiftCardForYourselfChecksTheFormLooksUpThePostcodeAndEndsDeclinedAtTheWebCheckout()
         {
-            var phone = await Start("Miri Van Soho");
+            var phone = await Harness.Start("Miri Van Soho");
             var screen = await phone.Run("tap GIFT CARDS");
             Assert.Contains("£100.00 / £90.00", screen);
             await phone.Run("tap £50.00");
@@ -105,7 +89,7 @@ namespace MiriVan.Tests
         [Fact]
         public async Task EGiftCardForSomeoneElseIsDeclinedUnpaidThenBoughtAndSentOnceBillingIsPaid()
         {
-            var phone = await Start("Miri Van Camden");
+            var phone = await Harness.Start("Miri Van Camden");
             await phone.Run("tap GIFT CARDS");
             await phone.Run("tap £50.00");
             await phone.Run("tap LOG IN");
@@ -143,7 +127,7 @@ namespace MiriVan.Tests
         [Fact]
         public async Task MyGiftCardsShowsTheServersCardsAndACardsQrCodeHoldsItsReference()
         {
-            var phone = await Start("Miri Van Soho");
+            var phone = await Harness.Start("Miri Van Soho");
             await phone.Run("tap 1");
             await phone.Run("tap LOG IN");
             await LogIn(phone);
@@ -165,7 +149,7 @@ namespace MiriVan.Tests
         [Fact]
         public async Task LoyaltyAsksToLogInThenShowsTheCardsAndAScanAddsAStampOrShowsTheServersMessage()
         {
-            var phone = await Start("Miri Van Soho");
+            var phone = await Harness.Start("Miri Van Soho");
             var screen = await phone.Run("tap LOYALTY");
             Assert.Contains("You need to be logged in to see our loyalty perks", screen);
             screen = await phone.Run("tap LOGIN");
@@ -196,7 +180,7 @@ namespace MiriVan.Tests
         [Fact]
         public async Task CoursesListsTheServersCoursesAndBuyingOneEndsDeclinedAtTheWebCheckout()
         {
-            var phone = await Start("Miri Van Soho");
+            var phone = await Harness.Start("Miri Van Soho");
             var screen = await phone.Run("tap COURSES");
             Assert.Contains("Blow Dry Course", screen);
             Assert.Contains("from £45.00", screen);
@@ -216,7 +200,7 @@ namespace MiriVan.Tests
         [Fact]
         public async Task ShopTileOpensTheClientsShopLink()
         {
-            var phone = await Start("Miri Van Soho");
+            var phone = await Harness.Start("Miri Van Soho");
             var screen = await phone.Run("tap ONLINE SHOP");
             Assert.Contains("Opened: " + Environment.GetEnvironmentVariable("MIRIVAN_API_URL") + "shop", screen);
             Assert.Contains("== MainPage2", screen);
