@@ -1196,7 +1196,7 @@ namespace MiriVan.Services
     /// exception counts as no connection, so every API call stops at "No Internet" without
     /// contacting the booking server.
     /// </summary>
-    private static async Task<bool> HasInternet()
+    internal static async Task<bool> HasInternet()
     {
       bool hasInternet = false;
       try
@@ -1214,7 +1214,7 @@ namespace MiriVan.Services
     /// any other failure as a SeeOther response, so callers always get a status code and never an
     /// exception from this method.
     /// </summary>
-    private static async Task<HttpResponseMessage> Post(string requestUri, HttpContent content)
+    internal static async Task<HttpResponseMessage> Post(string requestUri, HttpContent content)
     {
       // Each attempt may wait up to 240 seconds, and callers block for that whole time before they
       // see "Request timed out".
