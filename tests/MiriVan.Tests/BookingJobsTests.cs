@@ -24,37 +24,8 @@ namespace MiriVan.Tests
             return phone;
         }
 
-        /// <summary>The number of the first tappable line after the line holding the text.</summary>
-        static string After(string screen, string text)
-        {
-            var lines = screen.Split('\n');
-            int i = Array.FindIndex(lines, l => l.Contains(text));
-            Assert.True(i >= 0, $"No '{text}' on the screen:\n{screen}");
-            for (int j = i + 1; j < lines.Length; j++)
-            {
-                var m = Regex.Match(lines[j], @"\[(\d+)\]");
-                if (m.Success)
-                    return m.Groups[1].Value;
-            }
-            throw new Xunit.Sdk.XunitException($"Nothing to tap after '{text}':\n{screen}");
-        }
-
-        /// <summary>The number of the last tappable line before the line holding the text (a tile by its picture).</summary>
-        static string Above(string screen, string text)
-        {
-            var lines = screen.Split('\n');
-            int i = Array.FindIndex(lines, l => l.Contains(text));
-            for (int j = i - 1; j >= 0; j--)
-            {
-                var m = Regex.Match(lines[j], @"\[(\d+)\]");
-                if (m.Success)
-                    return m.Groups[1].Value;
-            }
-            throw new Xunit.Sdk.XunitException($"Nothing to tap above '{text}':\n{screen}");
-        }
-
         /// <summary>Taps ADD on a service of the services page.</summary>
-        static Task<string> Add(PhoneScreen phone, string service) => phone.Run("tap " + After(phone.Render(), $"Label \"{service}\""));
+        static Task<string> Add(PhoneScreen phone, string service) => phone.Run("tap " + Harness.Below(phone.Render(), $"Label \"{service}\""));
 
         /// <summary>Answers the skin test questions popup (yes to the first, no to the second when right) and submits.</summary>
         static async Task<string> AnswerQuestions(PhoneScreen phone, bool right)
@@ -104,7 +75,7 @@ namespace MiriVan.Tests
         public async Task BookNowListsServicesByCategoryAndAddsTwoWithTeamMemberQuestionsAndAddOn()
         {
             var phone = await LoggedIn();
-            var screen = await phone.Run("tap " + Above(phone.Render(), "CachedImage BOOKNOW"));
+            var screen = await phone.Run("tap " + Harness.Above(phone.Render(), "CachedImage BOOKNOW"));
             Assert.Contains("== ServicesPage", screen);
             Assert.Contains("Label \"LADIES CUTTING\"", screen);
             Assert.Contains("Label \"COLOUR\"", screen);
@@ -140,7 +111,7 @@ namespace MiriVan.Tests
         public async Task AServiceWithTwoRequiredAddOnsAsksWhichAndAddsTheOneChosen()
         {
             var phone = await LoggedIn();
-            await phone.Run("tap " + Above(phone.Render(), "CachedImage BOOKNOW"));
+            await phone.Run("tap " + Harness.Above(phone.Render(), "CachedImage BOOKNOW"));
             await Add(phone, "Balayage");
             await AnswerQuestions(phone, right: true);
             var screen = await phone.Run("tap Anna");
@@ -153,7 +124,7 @@ namespace MiriVan.Tests
         public async Task AWrongSkinTestAnswerStopsTheColourService()
         {
             var phone = await LoggedIn();
-            await phone.Run("tap " + Above(phone.Render(), "CachedImage BOOKNOW"));
+            await phone.Run("tap " + Harness.Above(phone.Render(), "CachedImage BOOKNOW"));
             await Add(phone, "Root Tint");
             var screen = await AnswerQuestions(phone, right: false);
             Assert.Contains("We cannot let you continue as you have answered one  or more questions incorrectly", screen);
@@ -167,13 +138,13 @@ namespace MiriVan.Tests
         public async Task BasketRemovesOneTakesASlotAPromoCodeAndNotesAndBooksIt()
         {
             var phone = await LoggedIn();
-            await phone.Run("tap " + Above(phone.Render(), "CachedImage BOOKNOW"));
+            await phone.Run("tap " + Harness.Above(phone.Render(), "CachedImage BOOKNOW"));
             await Add(phone, "Cut & Blow Dry");
             await phone.Run("tap Anna");
             await Add(phone, "Men's Cut");
             await phone.Run("tap Ben");
             var screen = await phone.Run("tap GO TO BASKET");
-            screen = await phone.Run("tap " + After(screen, "Label \"with Ben\"") );
+            screen = await phone.Run("tap " + Harness.Below(screen, "Label \"with Ben\"") );
             Assert.Contains("Are you sure you want to remove", screen);
             screen = await phone.Run("tap REMOVE");
             Assert.DoesNotContain("Men's Cut", screen);
@@ -212,7 +183,7 @@ namespace MiriVan.Tests
         /// <summary>Root Tint (a 20% deposit) in the basket with a slot; gives the basket screen.</summary>
         static async Task<string> RootTintWithSlot(PhoneScreen phone, string teamMember)
         {
-            await phone.Run("tap " + Above(phone.Render(), "CachedImage BOOKNOW"));
+            await phone.Run("tap " + Harness.Above(phone.Render(), "CachedImage BOOKNOW"));
             await Add(phone, "Root Tint");
             var screen = await AnswerQuestions(phone, right: true);
             if (teamMember != null)

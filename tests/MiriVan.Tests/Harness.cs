@@ -73,6 +73,35 @@ namespace MiriVan.Tests
             return await res.Content.ReadAsStringAsync();
         }
 
+        /// <summary>The number of the nearest tappable line above the first line holding the text (a tile above its picture).</summary>
+        public static string Above(string screen, string text)
+        {
+            string last = null;
+            foreach (var line in screen.Split('\n'))
+            {
+                if (line.Contains(text) && last != null)
+                    return last;
+                var m = Regex.Match(line, @"^\s*\[(\d+)\]");
+                if (m.Success)
+                    last = m.Groups[1].Value;
+            }
+            throw new Xunit.Sdk.XunitException($"Nothing tappable above '{text}':\n{screen}");
+        }
+
+        /// <summary>The number of the first tappable line below the first line holding the text (a button below its label).</summary>
+        public static string Below(string screen, string text)
+        {
+            bool seen = false;
+            foreach (var line in screen.Split('\n'))
+            {
+                var m = Regex.Match(line, @"^\s*\[(\d+)\]");
+                if (seen && m.Success)
+                    return m.Groups[1].Value;
+                seen |= line.Contains(text);
+            }
+            throw new Xunit.Sdk.XunitException($"Nothing tappable below '{text}':\n{screen}");
+        }
+
         /// <summary>The number the screen gave the first tappable line holding the text.</summary>
         public static string Number(string screen, string text)
         {

@@ -27,35 +27,6 @@ namespace MiriVan.Tests
             return await Harness.Start("Miri Van Soho");
         }
 
-        /// <summary>The number of the tappable line nearest above the line holding the text (a tile above its image).</summary>
-        static string Above(string screen, string text)
-        {
-            string last = null;
-            foreach (var line in screen.Split('\n'))
-            {
-                if (line.Contains(text) && last != null)
-                    return last;
-                var m = Regex.Match(line, @"^\s*\[(\d+)\]");
-                if (m.Success)
-                    last = m.Groups[1].Value;
-            }
-            throw new Xunit.Sdk.XunitException($"Nothing tappable above '{text}':\n{screen}");
-        }
-
-        /// <summary>The number of the first tappable line below the line holding the text (a button below its label).</summary>
-        static string Below(string screen, string text)
-        {
-            bool seen = false;
-            foreach (var line in screen.Split('\n'))
-            {
-                var m = Regex.Match(line, @"^\s*\[(\d+)\]");
-                if (seen && m.Success)
-                    return m.Groups[1].Value;
-                seen |= line.Contains(text);
-            }
-            throw new Xunit.Sdk.XunitException($"Nothing tappable below '{text}':\n{screen}");
-        }
-
         static Task<EXAppViewModel> HomeViewModel() => Device.InvokeOnMainThreadAsync(() =>
             ((MainPageViewModel)((NavigationPage)Application.Current.MainPage).RootPage.BindingContext).Base);
 
@@ -74,7 +45,7 @@ namespace MiriVan.Tests
             Assert.Contains("== SundriesPage", screen);
             Assert.Contains("Finishing Oil 50ml", screen);
             Assert.Contains("Gift Bag", screen);
-            screen = await phone.Run("tap " + Below(screen, "\"+\""));
+            screen = await phone.Run("tap " + Harness.Below(screen, "\"+\""));
             Assert.Contains("GO TO BASKET  (1)", screen);
             screen = await phone.Run("tap GO TO BASKET");
             Assert.Contains("Finishing Oil 50ml", screen);
@@ -93,7 +64,7 @@ namespace MiriVan.Tests
         public async Task BookNowUnderHis001BrowsesTheServersCategoriesAndTeam()
         {
             var phone = await StartAs("his001");
-            var screen = await phone.Run("tap " + Above(phone.Render(), "CachedImage BOOKNOW"));
+            var screen = await phone.Run("tap " + Harness.Above(phone.Render(), "CachedImage BOOKNOW"));
             Assert.Contains("== BrowseServicesPage", screen);
             Assert.Contains("LADIES CUTTING", screen);
             Assert.Contains("ANNA", screen);
@@ -134,7 +105,7 @@ namespace MiriVan.Tests
             var viewModel = await HomeViewModel();
             await Device.InvokeOnMainThreadAsync(() => Application.Current.MainPage.Navigation.PushAsync(new AboutPage(viewModel)));
             var screen = await phone.Run("show");
-            screen = await phone.Run("tap " + Above(screen, "\"PRIVACY POLLICY\""));
+            screen = await phone.Run("tap " + Harness.Above(screen, "\"PRIVACY POLLICY\""));
             Assert.Contains("== AboutPage", screen);
             Assert.Contains("Opened: https://", screen);
         }
@@ -182,7 +153,7 @@ namespace MiriVan.Tests
             var phone = await StartAs("sak003");
             var screen = await StartPage(phone, () => new MainPage3(new EXAppViewModel(false), false));
             Assert.Contains("== MainPage3", screen);
-            screen = await phone.Run("tap " + Above(screen, "\"GIFTCARDS\""));
+            screen = await phone.Run("tap " + Harness.Above(screen, "\"GIFTCARDS\""));
             Assert.Contains("£100.00", screen);
         }
 
@@ -209,7 +180,7 @@ namespace MiriVan.Tests
             var screen = await phone.Run("tap SEARCH DIRECTORY");
             Assert.Contains("== JALMETRAFindSalonsPage", screen);
             await phone.Run($"type {Harness.Number(screen, "Enter postcode or town")} London");
-            screen = await phone.Run("tap " + Above(screen, "search_alt"));
+            screen = await phone.Run("tap " + Harness.Above(screen, "search_alt"));
             Assert.Contains("Miri Van Soho", screen);
         }
     }

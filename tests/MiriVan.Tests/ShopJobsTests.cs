@@ -18,21 +18,6 @@ namespace MiriVan.Tests
             return await phone.Run("tap SUBMIT");
         }
 
-        /// <summary>The number of the tappable line just above the line holding the text (a switch above its label).</summary>
-        static string Above(string screen, string text)
-        {
-            string last = null;
-            foreach (var line in screen.Split('\n'))
-            {
-                if (line.Contains(text) && last != null)
-                    return last;
-                var m = Regex.Match(line, @"^\s*\[(\d+)\]");
-                if (m.Success)
-                    last = m.Groups[1].Value;
-            }
-            throw new Xunit.Sdk.XunitException($"Nothing tappable above '{text}':\n{screen}");
-        }
-
         /// <summary>Shows the screen again until it holds the text (the app may still be working, e.g. the payment page's pause).</summary>
         static async Task<string> WaitFor(PhoneScreen phone, string text)
         {
@@ -60,8 +45,8 @@ namespace MiriVan.Tests
             screen = await LogIn(phone);
             Assert.Contains("== BuySingleItemPage", screen);
 
-            await phone.Run("tap " + Above(screen, "\"E-gift card\""));
-            screen = await phone.Run("tap " + Above(screen, "\"Posted gift card\""));
+            await phone.Run("tap " + Harness.Above(screen, "\"E-gift card\""));
+            screen = await phone.Run("tap " + Harness.Above(screen, "\"Posted gift card\""));
             Assert.Contains("text=\"1 Dean Street\"", screen);
             await phone.Run($"type {Harness.Number(screen, "placeholder=\"Town\"")} ");
             screen = await phone.Run("tap BUY NOW");
@@ -94,7 +79,7 @@ namespace MiriVan.Tests
             await phone.Run("tap £50.00");
             await phone.Run("tap LOG IN");
             var screen = await LogIn(phone);
-            screen = await phone.Run("tap " + Above(screen, "\"For someone else\""));
+            screen = await phone.Run("tap " + Harness.Above(screen, "\"For someone else\""));
             await phone.Run($"type {Harness.Number(screen, "placeholder=\"\" text=\"\"")} Sam Smith");
             screen = await phone.Run("tap BUY NOW");
             Assert.Contains("Please enter the recipient's email", screen);
