@@ -387,6 +387,10 @@ namespace MiriVan
             {
                 startPage = new MainPage(new EXAppViewModel(false), true);
             }
+            else if (mainPageType == MainPageType.BOTTOMMENU)
+            {
+                startPage = new MainPage3(new EXAppViewModel(false), true);
+            }
 
             // Assigning MainPage replaces the whole navigation stack, so pages open before the tap
             // are dropped.

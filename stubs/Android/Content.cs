@@ -13,9 +13,6 @@ namespace Android.Content
 	public enum FileCreationMode
 	{
 		Private = 0,
-		WorldReadable = 1,
-		WorldWriteable = 2,
-		Append = 32768,
 	}
 
 	/// <summary>Access to the app's environment: preferences, assets and resources.</summary>

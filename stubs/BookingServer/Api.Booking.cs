@@ -159,13 +159,14 @@ public static partial class Api
         return t == null || t.Type == JTokenType.Null ? null : t.Type == JTokenType.String ? (string)t : t.ToString();
     }
 
-    /// <summary>The booking lines of any of the app's request shapes: {services:[...]}, {SelectedOptions:{Options|items:[...]}}, {Options:[...]}, {items:[...]}.</summary>
+    /// <summary>
+    /// The booking lines of the app's request shapes: {services:[...]} (deposit quote, web checkout),
+    /// {SelectedOptions:{Options:[...]}} (MakeBooking), {SelectedOptions:{items:[...]}} (MakePayment).
+    /// </summary>
     public static List<JToken> BookingItems(JToken root)
     {
-        JToken list = P(root, "services");
-        var so = P(root, "SelectedOptions") ?? root;
-        list ??= P(so, "Options") ?? P(so, "items") ?? P(so, "Items");
-        if (list is JValue v && v.Type == JTokenType.String) list = ParseJson((string)v, "items");
+        var so = P(root, "SelectedOptions");
+        var list = P(root, "services") ?? (so != null ? P(so, "Options") ?? P(so, "items") : null);
         if (list is not JArray arr || arr.Count == 0) throw new ApiError("No services selected");
         return arr.ToList();
     }
@@ -309,13 +310,6 @@ public static partial class Api
     {
         var salon = c.Store.Salon(c.Need("salonid"));
         var wants = Wants(c.Store, BookingItems(ParseJson(c.F("items"), "items")), false);
-        return QuoteReply(c, salon, wants, c.F("promocode"));
-    }
-
-    static string GetDepositAmount(Ctx c)
-    {
-        var salon = c.Store.Salon(c.Need("salonid"));
-        var wants = Wants(c.Store, BookingItems(ParseJson(c.F("selectedoptions"), "selectedoptions")), false);
         return QuoteReply(c, salon, wants, c.F("promocode"));
     }
 

@@ -21,7 +21,6 @@ public static partial class Api
         ["GetTeamMembersForService"] = GetTeamMembersForService,
         ["FindAppointmentsSmallData"] = FindAppointments,
         ["GetDepositAmountExpress"] = GetDepositAmountExpress,
-        ["GetDepositAmount"] = GetDepositAmount,
         ["MakeBooking"] = MakeBooking,
         ["GetMyBookings"] = GetMyBookings,
         ["CancelBooking"] = CancelBooking,
@@ -30,7 +29,6 @@ public static partial class Api
         ["MakeNewSundriesOrder"] = MakeNewSundriesOrder,
         ["AddsundriesToOrder"] = AddSundriesToOrder,
         ["GetStripeCards"] = Billing.GetStripeCards,
-        ["CreatePaymentIntent"] = Billing.CreatePaymentIntent,
         ["MakePayment"] = Billing.MakePayment,
         ["PayforOrder"] = Billing.PayForOrder,
         ["ProcessKlarnaTransactions"] = Billing.ProcessKlarna,
@@ -51,10 +49,9 @@ public static partial class Api
         ["GetAddressesForPostcode"] = GetAddressesForPostcode,
         ["getSalonsNearby"] = SalonDirectory.GetSalonsNearby,
         ["GettokenIDforSalon"] = SalonDirectory.GetTokenIdForSalon,
-        ["GetTenantbyLogin"] = SalonDirectory.GetTenantByLogin,
     };
 
-    static readonly HashSet<string> DirectoryCalls = new(StringComparer.OrdinalIgnoreCase) { "getSalonsNearby", "GettokenIDforSalon", "GetTenantbyLogin" };
+    static readonly HashSet<string> DirectoryCalls = new(StringComparer.OrdinalIgnoreCase) { "getSalonsNearby", "GettokenIDforSalon" };
 
     public static string Dispatch(Ctx c)
     {
@@ -62,7 +59,6 @@ public static partial class Api
             throw new ApiError($"Unknown endpoint {c.Endpoint}");
         lock (c.Store.Lock)
         {
-            c.Store.EnsureFresh();
             var tenant = c.Store.Catalog.Tenant;
             if (DirectoryCalls.Contains(c.Endpoint))
             {

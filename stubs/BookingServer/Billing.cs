@@ -43,9 +43,6 @@ public static class Billing
         lock (st.Lock)
         {
             if (form.TryGetValue("paid", out var p) && bool.TryParse(p, out var paid)) st.Billing.Paid = paid;
-            if (form.TryGetValue("last4", out var l4) && l4.Length == 4 && l4.All(char.IsDigit)) st.Billing.Last4 = l4;
-            if (form.TryGetValue("expmonth", out var em) && int.TryParse(em, out var m) && m >= 1 && m <= 12) st.Billing.ExpMonth = m;
-            if (form.TryGetValue("expyear", out var ey) && int.TryParse(ey, out var y)) st.Billing.ExpYear = y;
             return Reply.Ok(new
             {
                 st.Billing.Paid,
@@ -62,13 +59,11 @@ public static class Billing
         return ok;
     }
 
+    /// <summary>The app sends amounts as "0.00" in the invariant culture.</summary>
     static double Amount(string text, double fallback)
     {
         if (string.IsNullOrWhiteSpace(text)) return fallback;
-        var t = new string(text.Trim().Where(ch => char.IsDigit(ch) || ch == '.' || ch == ',').ToArray());
-        if (t.Contains(',') && !t.Contains('.')) t = t.Replace(',', '.');
-        t = t.Replace(",", "");
-        return double.TryParse(t, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : throw new ApiError("The amount cannot be read");
+        return double.TryParse(text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : throw new ApiError("The amount cannot be read");
     }
 
     /// <summary>The card to charge: a saved card of the client (newcard False) or a new card token.</summary>
@@ -170,20 +165,6 @@ public static class Billing
         return Reply.Ok(new { Result = order.OrderID }, "Payment successful");
     }
 
-    /// <summary>The in-app card sheet's payment for booked services: charged, then the booking is made.</summary>
-    public static string CreatePaymentIntent(Ctx c)
-    {
-        var st = c.Store;
-        var client = st.ClientById(c.Need("clientid"));
-        var salon = st.Salon(c.Need("salonid"));
-        var booking = Api.Place(st, salon, client, Api.Wants(st, Api.BookingItems(Api.ParseJson(c.F("items"), "items")), true), c.F("promocode"), c.F("bookingmemo"), null);
-        var amount = Amount(c.F("amount"), DepositOf(st, salon, booking));
-        if (!Charge(st, client.Cid, amount, $"{c.F("type")} booking {booking.BookingID}".Trim(), "payment intent")) return Reply.Fail(Declined, "Declined");
-        booking.Paid = amount;
-        st.Bookings.Add(booking);
-        return Reply.Ok(new { Result = booking.BookingID }, "Payment successful");
-    }
-
     public static string BuyAGiftCard(Ctx c)
     {
         var st = c.Store;
@@ -192,23 +173,12 @@ public static class Billing
         var den = st.Catalog.GiftCards.Denominations.FirstOrDefault(d => d.GCDenominationId == denId) ?? throw new ApiError("Gift card not found");
         var method = CardMethod(c, client);
         if (!Charge(st, client.Cid, den.ActualValue, "gift card " + den.GCDenominationId, method)) return Reply.Fail(Declined, "Declined");
-        var card = NewGiftCard(st, client, den, Address(c.F("address")));
+        var card = NewGiftCard(st, client, den);
         MaybeSaveCard(c, st, client);
         return Reply.Ok(new { GiftCards = new[] { Api.GiftCardJson(card) } }, "Gift card bought");
     }
 
-    static string Address(string json)
-    {
-        if (string.IsNullOrWhiteSpace(json) || json.Trim() == "null") return "";
-        try
-        {
-            var a = JToken.Parse(json);
-            return string.Join(", ", new[] { $"{Api.S(a, "FirstName")} {Api.S(a, "LastName")}".Trim(), Api.S(a, "Address1"), Api.S(a, "Address2"), Api.S(a, "Town"), Api.S(a, "County"), Api.S(a, "Postcode") }.Where(x => !string.IsNullOrWhiteSpace(x)));
-        }
-        catch { return ""; }
-    }
-
-    static GiftCard NewGiftCard(Store st, Client client, SeedDenomination den, string postTo)
+    static GiftCard NewGiftCard(Store st, Client client, SeedDenomination den)
     {
         string reference;
         do { reference = "GC" + Random.Shared.Next(10000000, 99999999).ToString(CultureInfo.InvariantCulture); }
@@ -222,7 +192,7 @@ public static class Billing
             Balance = den.FaceValue,
             ValidFrom = now,
             Expiry = now.Date.AddMonths(st.Catalog.GiftCards.ValidityMonths),
-            Notes = string.IsNullOrEmpty(postTo) ? "" : "Posted to " + postTo
+            Notes = ""
         };
         client.GiftCards.Add(card);
         return card;
@@ -310,7 +280,7 @@ public static class Billing
                 {
                     var denId = Api.S(Api.P(g, "denomination"), "GCDenominationId");
                     var den = st.Catalog.GiftCards.Denominations.FirstOrDefault(d => d.GCDenominationId == denId) ?? throw new ApiError("Gift card not found");
-                    refs.Add(NewGiftCard(st, owner, den, "").Reference);
+                    refs.Add(NewGiftCard(st, owner, den).Reference);
                 }
                 p.Result = string.Join(",", refs);
                 break;

@@ -36,15 +36,6 @@ public static class Program
         builder.Services.Configure<FormOptions>(o => { o.MultipartBodyLengthLimit = 20 * 1024 * 1024; });
         var app = builder.Build();
 
-        // Only loopback addresses are served.
-        foreach (var url in app.Urls.Count > 0 ? app.Urls : (builder.Configuration["urls"] ?? "").Split(';'))
-        {
-            if (string.IsNullOrWhiteSpace(url)) continue;
-            var host = new Uri(url.Replace("*", "localhost").Replace("+", "localhost")).Host;
-            if (host != "127.0.0.1" && host != "localhost" && host != "[::1]" && host != "::1")
-                throw new InvalidOperationException("The booking server stand-in binds to loopback only, not " + url);
-        }
-
         app.MapPost("/{**path}", (Func<HttpContext, Task<IResult>>)(http => HandlePost(http, store)));
         app.MapGet("/{**path}", (HttpContext http) => HandleGet(http, store));
         app.MapGet("/", (HttpContext http) => Results.Content("Booking server stand-in for the salon app. POST endpoints as the app sends them.", "text/plain"));
@@ -110,8 +101,6 @@ public static class Program
             string baseUrl = BaseUrl(http, segments, i);
             if (s == "media") return Media.Serve(store, rest);
             if (s == "checkout") return Billing.Page(http, store, baseUrl, rest);
-            if (s == "shop") return Pages.Shop(store, baseUrl, http.Request.Query["clientid"].ToString());
-            if (s == "pages" && rest.Length == 1) return Pages.Text(store, rest[0]);
         }
         return Results.NotFound();
     }
@@ -153,7 +142,7 @@ public class Ctx
         return v.Trim();
     }
 
-    /// <summary>A seed link that is not absolute is served by this server.</summary>
+    /// <summary>A seed link that is not absolute is made absolute against this server's base address.</summary>
     public string Link(string value)
     {
         if (string.IsNullOrEmpty(value)) return value ?? "";

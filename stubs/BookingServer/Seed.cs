@@ -6,7 +6,7 @@ namespace BookingServer;
 public class Seed
 {
     public SeedTenant Tenant { get; set; } = new SeedTenant();
-    /// <summary>Sent as GetSettings' Data, field for field (APISettings); links that are not absolute are served here.</summary>
+    /// <summary>Sent as GetSettings' Data, field for field (APISettings); links that are not absolute are made absolute against the server's address.</summary>
     public JObject Settings { get; set; } = new JObject();
     public List<SeedSalon> Salons { get; set; } = new();
     public List<SeedService> Services { get; set; } = new();
@@ -19,7 +19,6 @@ public class Seed
     public List<SeedPromo> PromoCodes { get; set; } = new();
     public List<SeedPostcode> Postcodes { get; set; } = new();
     public List<SeedLoyaltyCard> LoyaltyCards { get; set; } = new();
-    public Dictionary<string, string> Pages { get; set; } = new();
     public List<SeedClient> Clients { get; set; } = new();
 }
 
@@ -31,13 +30,6 @@ public class SeedTenant
     public List<string> TokenIDs { get; set; } = new();
     /// <summary>Accepted bsgtokenid values for the salon directory calls; empty accepts any non-empty token.</summary>
     public List<string> DirectoryTokenIDs { get; set; } = new();
-    public List<SeedLogin> StaffLogins { get; set; } = new();
-}
-
-public class SeedLogin
-{
-    public string Username { get; set; }
-    public string Password { get; set; }
 }
 
 public class SeedSalon

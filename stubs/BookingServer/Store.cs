@@ -1,4 +1,4 @@
-// Stand-in for the salon's booking server: in-memory state loaded from the seed file (catalogue reloaded when the file changes).
+// Stand-in for the salon's booking server: in-memory state loaded once from the seed file at start.
 using System.Globalization;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
@@ -10,7 +10,6 @@ public class Store
     public readonly object Lock = new object();
     public readonly string SeedPath;
     public Seed Catalog;
-    DateTime seedWriteTime;
     public DateTime RefreshedOn;
 
     public readonly Dictionary<string, Client> Clients = new();
@@ -28,36 +27,14 @@ public class Store
     public Store(string seedPath)
     {
         SeedPath = seedPath;
-        LoadCatalog(first: true);
-    }
-
-    /// <summary>Reloads the catalogue (not clients or bookings) when the seed file has changed on disk; RefreshedOn then moves on.</summary>
-    public void EnsureFresh()
-    {
-        var t = File.GetLastWriteTimeUtc(SeedPath);
-        if (t != seedWriteTime)
-        {
-            try { LoadCatalog(first: false); }
-            catch (Exception e) { Console.WriteLine("Seed reload failed, keeping the previous catalogue: " + e.Message); seedWriteTime = t; }
-        }
-    }
-
-    void LoadCatalog(bool first)
-    {
-        var writeTime = File.GetLastWriteTimeUtc(SeedPath);
         var seed = JsonConvert.DeserializeObject<Seed>(File.ReadAllText(SeedPath), new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
         if (seed.Salons.Count == 0) throw new InvalidDataException("The seed has no salons");
         Catalog = seed;
-        seedWriteTime = writeTime;
         var now = DateTime.UtcNow;
-        now = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second, DateTimeKind.Utc);
-        RefreshedOn = now > RefreshedOn ? now : RefreshedOn.AddSeconds(1);
-        if (first)
-        {
-            foreach (var sc in seed.Clients) AddSeedClient(sc);
-            var c = seed.Clients.FirstOrDefault();
-            if (c != null) SeedClientLogin = $"{c.Email} / {c.Password}";
-        }
+        RefreshedOn = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second, DateTimeKind.Utc);
+        foreach (var sc in seed.Clients) AddSeedClient(sc);
+        var c = seed.Clients.FirstOrDefault();
+        if (c != null) SeedClientLogin = $"{c.Email} / {c.Password}";
     }
 
     void AddSeedClient(SeedClient sc)
@@ -157,16 +134,18 @@ public static class Clock
 
     public static long Unix(DateTime wall) => (long)(DateTime.SpecifyKind(wall, DateTimeKind.Utc) - DateTime.UnixEpoch).TotalSeconds;
 
-    static readonly string[] DateFormats = { "dd/MM/yyyy", "d/M/yyyy", "dd/MM/yyyy HH:mm", "dd/MM/yyyy HH:mm:ss", "d/M/yyyy H:mm", "d/M/yyyy H:mm:ss", "yyyy-MM-dd", "yyyy-MM-ddTHH:mm:ss", "yyyy-MM-dd HH:mm", "yyyy-MM-dd HH:mm:ss" };
+    static readonly string[] DateFormats = { "dd/MM/yyyy", "dd/MM/yyyy HH:mm", "dd/MM/yyyy HH:mm:ss" };
 
-    /// <summary>Reads "dd/MM/yyyy" with or without a time; other date separators (a device culture's) are accepted too.</summary>
+    /// <summary>
+    /// Reads "dd/MM/yyyy" with or without a time (HH:mm, or HH:mm:ss from the web checkout). FirstDate and the checkout's
+    /// StartDateD are formatted in the device culture, so its date separator ('.' or '-') is read as '/'.
+    /// </summary>
     public static DateTime Parse(string text, string what)
     {
         if (string.IsNullOrWhiteSpace(text)) throw new ApiError($"Missing {what}");
         var t = text.Trim();
         var parts = t.Split(' ', 2);
         parts[0] = parts[0].Replace('.', '/').Replace('-', '/');
-        if (parts[0].Length == 10 && parts[0][4] == '/') parts[0] = parts[0].Replace('/', '-');
         t = string.Join(" ", parts);
         if (DateTime.TryParseExact(t, DateFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d)) return d;
         throw new ApiError($"The {what} '{text}' cannot be read");

@@ -1,6 +1,5 @@
 // Stand-in for Plugin.LocalNotification (not served here): the phone's notification centre. Show keeps
-// every request it is given, in order (Shown); the phone delivers one (Deliver, raising
-// NotificationReceived) or the user taps one (Tap, raising NotificationActionTapped).
+// every request it is given, in order (Shown); the user taps one (Tap, raising NotificationActionTapped).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,7 +29,13 @@ namespace Plugin.LocalNotification
         // Android 13 (API 33) and later ask the user before an app may post notifications.
         bool enabled = PhoneOsMajorVersion() < 13;
 
-        public event NotificationReceivedEventHandler NotificationReceived;
+        /// <summary>The app listens for a notification's arrival; the phone here never raises it (only taps reach the app).</summary>
+        public event NotificationReceivedEventHandler NotificationReceived
+        {
+            add { }
+            remove { }
+        }
+
         public event NotificationActionTappedEventHandler NotificationActionTapped;
 
         /// <summary>What Show was given, in order.</summary>
@@ -60,14 +65,6 @@ namespace Plugin.LocalNotification
         {
             enabled = true;
             return Task.FromResult(enabled);
-        }
-
-        /// <summary>The phone shows the notification with this id (the latest one shown with it).</summary>
-        public void Deliver(int notificationId)
-        {
-            var request = Find(notificationId);
-            if (request != null)
-                NotificationReceived?.Invoke(new NotificationEventArgs { Request = request });
         }
 
         /// <summary>The user taps the notification with this id (the latest one shown with it).</summary>

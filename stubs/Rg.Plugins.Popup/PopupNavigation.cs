@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Rg.Plugins.Popup.Events;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 
@@ -13,9 +12,6 @@ namespace Rg.Plugins.Popup.Services
 {
     public interface IPopupNavigation
     {
-        event EventHandler<PopupNavigationEventArgs> Pushed;
-        event EventHandler<PopupNavigationEventArgs> Popped;
-
         IReadOnlyList<PopupPage> PopupStack { get; }
 
         Task PushAsync(PopupPage page, bool animate = true);
@@ -40,9 +36,6 @@ namespace Rg.Plugins.Popup.Services
         readonly List<PopupPage> popupStack = new List<PopupPage>();
         readonly HashSet<PopupPage> closing = new HashSet<PopupPage>();
 
-        public event EventHandler<PopupNavigationEventArgs> Pushed;
-        public event EventHandler<PopupNavigationEventArgs> Popped;
-
         public IReadOnlyList<PopupPage> PopupStack
         {
             get { lock (locker) { return popupStack.ToList(); } }
@@ -62,7 +55,6 @@ namespace Rg.Plugins.Popup.Services
             {
                 page.Parent = Application.Current?.MainPage;
                 page.SendAppearing();
-                Pushed?.Invoke(this, new PopupNavigationEventArgs(page, animate));
             });
         }
 
@@ -114,7 +106,6 @@ namespace Rg.Plugins.Popup.Services
             {
                 page.SendDisappearing();
                 page.Parent = null;
-                Popped?.Invoke(this, new PopupNavigationEventArgs(page, animate));
             });
         }
 
@@ -138,20 +129,5 @@ namespace Rg.Plugins.Popup.Services
             });
             return done.Task;
         }
-    }
-}
-
-namespace Rg.Plugins.Popup.Events
-{
-    public class PopupNavigationEventArgs : EventArgs
-    {
-        public PopupNavigationEventArgs(PopupPage page, bool isAnimated)
-        {
-            Page = page;
-            IsAnimated = isAnimated;
-        }
-
-        public PopupPage Page { get; }
-        public bool IsAnimated { get; }
     }
 }

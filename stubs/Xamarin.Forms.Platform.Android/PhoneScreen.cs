@@ -1,7 +1,6 @@
 // Stand-in for Xamarin.Forms.Platform.Android (not served here): the phone's screen as text. It shows the top page and the popups
 // over it, numbers what takes a tap or text, and runs typed commands through the same events a real touch raises.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -32,7 +31,6 @@ namespace Xamarin.Forms.Platform.Android
 	{
 		static readonly List<string> s_notes = new List<string>();
 		static bool s_hooked;
-		static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> s_itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
 		static readonly ConditionalWeakTable<SearchBar, SearchBarRenderer> s_searchRenderers = new ConditionalWeakTable<SearchBar, SearchBarRenderer>();
 
 		readonly UiLoop _loop = UiLoop.Main;
@@ -266,21 +264,8 @@ namespace Xamarin.Forms.Platform.Android
 		static void AddChain(Page page, List<Page> list)
 		{
 			list.Add(page);
-			switch (page)
-			{
-				case NavigationPage nav when nav.CurrentPage != null:
-					AddChain(nav.CurrentPage, list);
-					break;
-				case FlyoutPage flyout:
-					if (flyout.IsPresented && flyout.Flyout != null)
-						AddChain(flyout.Flyout, list);
-					if (flyout.Detail != null)
-						AddChain(flyout.Detail, list);
-					break;
-				case MultiPage<Page> multi when multi.CurrentPage != null:
-					AddChain(multi.CurrentPage, list);
-					break;
-			}
+			if (page is NavigationPage nav && nav.CurrentPage != null)
+				AddChain(nav.CurrentPage, list);
 		}
 
 		Page TopPage()
@@ -290,25 +275,9 @@ namespace Xamarin.Forms.Platform.Android
 				return null;
 			var modals = main.Navigation.ModalStack;
 			var page = modals.Count > 0 ? modals[modals.Count - 1] : main;
-			while (true)
-			{
-				switch (page)
-				{
-					case NavigationPage nav when nav.CurrentPage != null:
-						page = nav.CurrentPage;
-						continue;
-					case FlyoutPage flyout when flyout.IsPresented && flyout.Flyout != null:
-						page = flyout.Flyout;
-						continue;
-					case FlyoutPage flyout when flyout.Detail != null:
-						page = flyout.Detail;
-						continue;
-					case MultiPage<Page> multi when multi.CurrentPage != null:
-						page = multi.CurrentPage;
-						continue;
-				}
-				return page;
-			}
+			while (page is NavigationPage nav && nav.CurrentPage != null)
+				page = nav.CurrentPage;
+			return page;
 		}
 
 		// ---------------------------------------------------------------- rendering
@@ -318,10 +287,6 @@ namespace Xamarin.Forms.Platform.Android
 			public int Number;
 			public Element Element;
 			public Span Span;
-			public ItemsView Items;
-			public object Item;
-			public Cell Cell;
-			public int Index;
 			public string Text;
 			public string Href;
 		}
@@ -463,18 +428,8 @@ namespace Xamarin.Forms.Platform.Android
 						w.Line(depth, Tap(w, search, enabled, search.Placeholder), TypeName(search) + " placeholder=" + Q(search.Placeholder) + " text=" + Q(search.Text) + (plate != null ? " plate=" + plate : "") + disabled);
 						return;
 					}
-				case Picker picker:
-					{
-						var items = picker.Items ?? new List<string>();
-						w.Line(depth, Tap(w, picker, enabled, picker.Title), TypeName(picker) + " title=" + Q(picker.Title) + " selected=" + Q(picker.SelectedIndex >= 0 && picker.SelectedIndex < items.Count ? items[picker.SelectedIndex] : "")
-							+ " options: " + string.Join(" | ", items.Take(40)) + (items.Count > 40 ? " | ..." : "") + disabled);
-						return;
-					}
 				case DatePicker dp:
 					w.Line(depth, Tap(w, dp, enabled, null), TypeName(dp) + " " + dp.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + disabled);
-					return;
-				case TimePicker tp:
-					w.Line(depth, Tap(w, tp, enabled, null), TypeName(tp) + " " + tp.Time.ToString(@"hh\:mm", CultureInfo.InvariantCulture) + disabled);
 					return;
 				case Switch sw:
 					w.Line(depth, Tap(w, sw, enabled, null), TypeName(sw) + (sw.IsToggled ? " on" : " off") + disabled);
@@ -482,8 +437,8 @@ namespace Xamarin.Forms.Platform.Android
 				case CheckBox cb:
 					w.Line(depth, Tap(w, cb, enabled, null), TypeName(cb) + (cb.IsChecked ? " checked" : " unchecked") + disabled);
 					return;
-				case RadioButton rb:
-					w.Line(depth, Tap(w, rb, enabled, rb.ContentAsString()), TypeName(rb) + " " + Q(rb.ContentAsString()) + (rb.IsChecked ? " checked" : " unchecked") + disabled);
+				case ZXing.Net.Mobile.Forms.ZXingBarcodeImageView code:
+					w.Line(depth, null, TypeName(code) + " " + code.BarcodeFormat + " " + Q(code.BarcodeValue));
 					return;
 				case Image image:
 					w.Line(depth, HasTap(image) ? Tap(w, image, enabled, Source(image.Source)) : null, TypeName(image) + " " + Source(image.Source));
@@ -507,12 +462,6 @@ namespace Xamarin.Forms.Platform.Android
 				case BoxView box:
 					if (HasTap(box))
 						w.Line(depth, Tap(w, box, enabled, null), TypeName(box));
-					return;
-				case ListView list:
-					WalkListView(w, list, depth);
-					return;
-				case ItemsView items:
-					WalkItemsView(w, items, depth);
 					return;
 			}
 
@@ -554,153 +503,6 @@ namespace Xamarin.Forms.Platform.Android
 			if (t != null)
 				t.Text = text;
 			return t;
-		}
-
-		void WalkListView(Writer w, ListView list, int depth)
-		{
-			var cells = list.TemplatedItems.ToList();
-			w.Line(depth, null, TypeName(list) + " (" + cells.Count + " items)" + (list.IsRefreshing ? " (refreshing)" : ""));
-			if (list.HeaderElement is View header)
-				Walk(w, header, depth + 1);
-			for (int i = 0; i < cells.Count; i++)
-			{
-				var cell = cells[i];
-				bool selectable = list.SelectionMode != ListViewSelectionMode.None || list.IsEnabled;
-				var t = w.Interactive && cell.IsEnabled ? new Target { Element = list, Cell = cell, Index = i, Item = cell.BindingContext, Text = CellText(cell) } : null;
-				w.Line(depth + 1, t, "item " + (i + 1) + (ReferenceEquals(list.SelectedItem, cell.BindingContext) && list.SelectedItem != null ? " (selected)" : "") + CellLine(cell));
-				if (cell is ViewCell vc && vc.View != null)
-					Walk(w, vc.View, depth + 2);
-			}
-			if (list.FooterElement is View footer)
-				Walk(w, footer, depth + 1);
-		}
-
-		static string CellLine(Cell cell)
-		{
-			switch (cell)
-			{
-				case TextCell tc: return " " + Q(tc.Text) + (string.IsNullOrEmpty(tc.Detail) ? "" : " " + Q(tc.Detail));
-				case SwitchCell sc: return " " + Q(sc.Text) + (sc.On ? " on" : " off");
-				case EntryCell ec: return " " + Q(ec.Label) + " text=" + Q(ec.Text);
-				default: return "";
-			}
-		}
-
-		string CellText(Cell cell)
-		{
-			switch (cell)
-			{
-				case TextCell tc: return tc.Text + " " + tc.Detail;
-				case SwitchCell sc: return sc.Text;
-				case EntryCell ec: return ec.Label;
-				case ViewCell vc when vc.View != null: return Summary(vc.View);
-				default: return "";
-			}
-		}
-
-		void WalkItemsView(Writer w, ItemsView itemsView, int depth)
-		{
-			var items = itemsView.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
-			var selectable = itemsView as SelectableItemsView;
-			bool grouped = itemsView is GroupableItemsView g && g.IsGrouped;
-			w.Line(depth, null, TypeName(itemsView) + " (" + items.Count + (grouped ? " groups" : " items") + ")");
-			if (itemsView is StructuredItemsView structured)
-				WalkHeaderFooter(w, itemsView, structured.Header, structured.HeaderTemplate, depth + 1);
-			if (items.Count == 0)
-			{
-				if (itemsView.EmptyView is View ev)
-					Walk(w, Materialize(itemsView, ev, itemsView.EmptyViewTemplate), depth + 1);
-				else if (itemsView.EmptyView != null)
-					w.Line(depth + 1, null, Q(itemsView.EmptyView.ToString()));
-			}
-			var cache = s_itemViews.GetOrCreateValue(itemsView);
-			var keep = new HashSet<object>(ReferenceEqualityComparer.Instance);
-			int index = 0;
-			void Item(object item, int d)
-			{
-				keep.Add(item);
-				if (!cache.TryGetValue(item, out var itemView))
-					cache[item] = itemView = CreateItemView(itemsView, item, itemsView.ItemTemplate);
-				bool isSelected = selectable != null && (ReferenceEquals(selectable.SelectedItem, item) && item != null || (selectable.SelectedItems?.Contains(item) ?? false));
-				Target t = null;
-				if (selectable != null && selectable.SelectionMode != SelectionMode.None && w.Interactive && itemsView.IsEnabled)
-					t = new Target { Element = itemsView, Items = itemsView, Item = item, Index = index, Text = itemView != null ? Summary(itemView) : item?.ToString() };
-				index++;
-				w.Line(d, t, "item " + index + (isSelected ? " (selected)" : ""));
-				if (itemView != null)
-					Walk(w, itemView, d + 1);
-			}
-			foreach (var item in items)
-			{
-				if (grouped && item is IEnumerable group && !(item is string))
-				{
-					var headerTemplate = (itemsView as GroupableItemsView)?.GroupHeaderTemplate;
-					if (headerTemplate != null)
-					{
-						keep.Add(item);
-						if (!cache.TryGetValue(item, out var hv))
-							cache[item] = hv = CreateItemView(itemsView, item, headerTemplate);
-						Walk(w, hv, depth + 1);
-					}
-					else
-						w.Line(depth + 1, null, "group " + Q(item.ToString()));
-					foreach (var inner in group)
-						Item(inner, depth + 2);
-				}
-				else
-					Item(item, depth + 1);
-			}
-			foreach (var gone in cache.Keys.Where(k => !keep.Contains(k)).ToList())
-			{
-				itemsView.RemoveLogicalChild(cache[gone]);
-				cache.Remove(gone);
-			}
-			if (itemsView is StructuredItemsView structured2)
-				WalkHeaderFooter(w, itemsView, structured2.Footer, structured2.FooterTemplate, depth + 1);
-		}
-
-		void WalkHeaderFooter(Writer w, ItemsView itemsView, object content, DataTemplate template, int depth)
-		{
-			if (content == null)
-				return;
-			if (content is View v)
-				Walk(w, Materialize(itemsView, v, null), depth);
-			else if (template != null)
-			{
-				var cache = s_itemViews.GetOrCreateValue(itemsView);
-				if (!cache.TryGetValue(content, out var hv))
-					cache[content] = hv = CreateItemView(itemsView, content, template);
-				Walk(w, hv, depth);
-			}
-			else
-				w.Line(depth, null, "Label " + Q(content.ToString()));
-		}
-
-		static View Materialize(ItemsView owner, View v, DataTemplate template)
-		{
-			if (v.Parent == null)
-				owner.AddLogicalChild(v);
-			return v;
-		}
-
-		/// <summary>Builds an item's view from its template (as the native list does) with the item as its binding context.</summary>
-		static View CreateItemView(ItemsView owner, object item, DataTemplate template)
-		{
-			View view;
-			if (template == null)
-				view = new Label { Text = item?.ToString() };
-			else
-			{
-				if (template is DataTemplateSelector selector)
-					template = selector.SelectTemplate(item, owner);
-				var content = template.CreateContent();
-				view = content as View ?? (content as ViewCell)?.View;
-				if (view == null)
-					return null;
-			}
-			view.BindingContext = item;
-			owner.AddLogicalChild(view);
-			return view;
 		}
 
 		SearchBarRenderer SearchRenderer(SearchBar search)
@@ -881,24 +683,6 @@ namespace Xamarin.Forms.Platform.Android
 					g.SendTapped((View)t.Element);
 				return null;
 			}
-			if (t.Cell != null)
-			{
-				((ListView)t.Element).NotifyRowTapped(t.Index, t.Cell);
-				return null;
-			}
-			if (t.Items is SelectableItemsView sel)
-			{
-				if (sel.SelectionMode == SelectionMode.Multiple)
-				{
-					var list = (sel.SelectedItems ?? new List<object>()).ToList();
-					if (!list.Remove(t.Item))
-						list.Add(t.Item);
-					sel.UpdateSelectedItems(list);
-				}
-				else
-					sel.SelectedItem = t.Item;
-				return null;
-			}
 			switch (t.Element)
 			{
 				case Button b:
@@ -917,15 +701,9 @@ namespace Xamarin.Forms.Platform.Android
 				case CheckBox cb:
 					cb.IsChecked = !cb.IsChecked;
 					return null;
-				case RadioButton rb:
-					rb.IsChecked = true;
-					return null;
 				case InputView iv when !HasTap(iv):
 					return "Type into it: type " + t.Number + " TEXT";
-				case Picker pk when !HasTap(pk):
-					return "Choose with: pick " + t.Number + " VALUE (" + string.Join(" | ", pk.Items) + ")";
 				case DatePicker _:
-				case TimePicker _:
 					return "Choose with: pick " + t.Number + " VALUE";
 				case View v:
 					foreach (var g in v.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
@@ -955,30 +733,12 @@ namespace Xamarin.Forms.Platform.Android
 		{
 			switch (t.Element)
 			{
-				case Picker pk:
-					{
-						var items = pk.Items.ToList();
-						int i = items.FindIndex(x => string.Equals(x, value, StringComparison.Ordinal));
-						if (i < 0)
-							i = items.FindIndex(x => string.Equals(x?.Trim(), value.Trim(), StringComparison.OrdinalIgnoreCase));
-						if (i < 0)
-							i = items.FindIndex(x => x != null && x.StartsWith(value.Trim(), StringComparison.OrdinalIgnoreCase));
-						if (i < 0)
-							return "No option " + Q(value) + " (options: " + string.Join(" | ", items) + ")";
-						pk.SelectedIndex = i;
-						return null;
-					}
 				case DatePicker dp:
 					if (!DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
 						return "Give a date like 2025-01-31.";
 					if (date < dp.MinimumDate || date > dp.MaximumDate)
 						return "The date must be between " + dp.MinimumDate.ToString("yyyy-MM-dd") + " and " + dp.MaximumDate.ToString("yyyy-MM-dd") + ".";
 					dp.Date = date.Date;
-					return null;
-				case TimePicker tp:
-					if (!TimeSpan.TryParse(value, CultureInfo.InvariantCulture, out var time))
-						return "Give a time like 14:30.";
-					tp.Time = time;
 					return null;
 			}
 			return "Nothing to pick at " + t.Number + ".";

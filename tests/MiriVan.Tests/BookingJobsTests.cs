@@ -11,19 +11,6 @@ namespace MiriVan.Tests
     {
         // ---------------------------------------------------------------- helpers
 
-        /// <summary>A fresh server, the app on it with the salon chosen, and the seed client logged in.</summary>
-        static async Task<PhoneScreen> LoggedIn(string salon = "Miri Van Soho")
-        {
-            var phone = await Harness.Start(salon);
-            await phone.Run("tap 1");
-            var screen = await phone.Run("tap LOG IN");
-            await phone.Run($"type {Harness.Number(screen, "example@example.com")} client@example.com");
-            await phone.Run($"type {Harness.Number(screen, "\"******\"")} Passw0rd!");
-            screen = await phone.Run("tap SUBMIT");
-            Assert.Contains("MY ACCOUNT", screen);
-            return phone;
-        }
-
         /// <summary>Taps ADD on a service of the services page.</summary>
         static Task<string> Add(PhoneScreen phone, string service) => phone.Run("tap " + Harness.Below(phone.Render(), $"Label \"{service}\""));
 
@@ -74,7 +61,8 @@ namespace MiriVan.Tests
         [Fact]
         public async Task BookNowListsServicesByCategoryAndAddsTwoWithTeamMemberQuestionsAndAddOn()
         {
-            var phone = await LoggedIn();
+            var phone = await Harness.Start("Miri Van Soho");
+            await Harness.LogIn(phone);
             var screen = await phone.Run("tap " + Harness.Above(phone.Render(), "CachedImage BOOKNOW"));
             Assert.Contains("== ServicesPage", screen);
             Assert.Contains("Label \"LADIES CUTTING\"", screen);
@@ -110,7 +98,8 @@ namespace MiriVan.Tests
         [Fact]
         public async Task AServiceWithTwoRequiredAddOnsAsksWhichAndAddsTheOneChosen()
         {
-            var phone = await LoggedIn();
+            var phone = await Harness.Start("Miri Van Soho");
+            await Harness.LogIn(phone);
             await phone.Run("tap " + Harness.Above(phone.Render(), "CachedImage BOOKNOW"));
             await Add(phone, "Balayage");
             await AnswerQuestions(phone, right: true);
@@ -123,7 +112,8 @@ namespace MiriVan.Tests
         [Fact]
         public async Task AWrongSkinTestAnswerStopsTheColourService()
         {
-            var phone = await LoggedIn();
+            var phone = await Harness.Start("Miri Van Soho");
+            await Harness.LogIn(phone);
             await phone.Run("tap " + Harness.Above(phone.Render(), "CachedImage BOOKNOW"));
             await Add(phone, "Root Tint");
             var screen = await AnswerQuestions(phone, right: false);
@@ -137,7 +127,8 @@ namespace MiriVan.Tests
         [Fact]
         public async Task BasketRemovesOneTakesASlotAPromoCodeAndNotesAndBooksIt()
         {
-            var phone = await LoggedIn();
+            var phone = await Harness.Start("Miri Van Soho");
+            await Harness.LogIn(phone);
             await phone.Run("tap " + Harness.Above(phone.Render(), "CachedImage BOOKNOW"));
             await Add(phone, "Cut & Blow Dry");
             await phone.Run("tap Anna");
@@ -195,7 +186,8 @@ namespace MiriVan.Tests
         [Fact]
         public async Task WebCheckoutOfTheDepositIsDeclinedUntilBillingIsPaidThenBooks()
         {
-            var phone = await LoggedIn();
+            var phone = await Harness.Start("Miri Van Soho");
+            await Harness.LogIn(phone);
             var screen = await RootTintWithSlot(phone, "Ben");
             Assert.Contains("PAY DEPOSIT £11.00", screen);
             int before = (await ServerBookings()).Count;
@@ -226,7 +218,8 @@ namespace MiriVan.Tests
         public async Task CardPaymentOfTheDepositIsDeclinedUntilBillingIsPaidThenBooks()
         {
             // Camden takes no web checkout: its deposits are paid on the card page.
-            var phone = await LoggedIn("Miri Van Camden");
+            var phone = await Harness.Start("Miri Van Camden");
+            await Harness.LogIn(phone);
             var screen = await RootTintWithSlot(phone, null);
             screen = await phone.Run("tap PAY DEPOSIT");
             Assert.Contains("== MakePaymentPage", screen);
@@ -263,7 +256,8 @@ namespace MiriVan.Tests
         [Fact]
         public async Task MyBookingsCancelsAndFreesTheSlotReschedulesAndRebooksIntoTheBasket()
         {
-            var phone = await LoggedIn();
+            var phone = await Harness.Start("Miri Van Soho");
+            await Harness.LogIn(phone);
             await phone.Run("tap 1");
             var screen = await phone.Run("tap MY BOOKINGS");
             Assert.Contains("== MyBookingsPage", screen);
@@ -314,8 +308,9 @@ namespace MiriVan.Tests
             File.WriteAllText(file, seed.ToString());
             Environment.SetEnvironmentVariable("BOOKING_SEED", file);
             PhoneScreen phone;
-            try { phone = await LoggedIn(); }
+            try { phone = await Harness.Start("Miri Van Soho"); }
             finally { Environment.SetEnvironmentVariable("BOOKING_SEED", null); }
+            await Harness.LogIn(phone);
 
             await phone.Run("tap 1");
             var screen = await phone.Run("tap MY BOOKINGS");

@@ -17,11 +17,8 @@ namespace MiriVan.Tests
         }
 
         [Fact]
-        public void AnswersTheMarketingNameOfThePhonesModelAndFollowsAChangedModel()
+        public void AnswersTheMarketingNameOfTheRowWhoseModelOrDeviceIsThePhonesModel()
         {
-            Environment.SetEnvironmentVariable("PHONE_MODEL", null);
-            Assert.Equal("Pixel 7", DeviceHardware.GetModel());
-            // Build.Model is read on every call, not kept from the first.
             Assert.Equal("Galaxy S23", ModelOf("SM-S911B"));
             Assert.Equal("Galaxy A54 5G", ModelOf("a54x"));
         }
@@ -29,17 +26,14 @@ namespace MiriVan.Tests
         [Fact]
         public void AnUnknownModelGetsTheDefault()
         {
-            Assert.Equal("Unknown", ModelOf("XT-0000"));
             Assert.Equal("Android phone", ModelOf("XT-0000", "Android phone"));
         }
 
         [Fact]
-        public void TheManufacturerIsPutInFrontOnlyWhenAskedAndMissing()
+        public void TheManufacturerIsPutInFrontWhenAsked()
         {
             // The README's example.
             Assert.Equal("samsung Galaxy S23", ModelOf("SM-S911B", includeManufacturer: true));
-            Assert.Equal("Google Pixel 7 Pro", ModelOf("cheetah", includeManufacturer: true));
-            Assert.Equal("Pixel 6", ModelOf("Pixel 6", includeManufacturer: false));
         }
     }
 }

@@ -56,13 +56,27 @@ namespace MiriVan.Tests
         }
 
         /// <summary>A fresh server and the app on it, the home salon chosen when the app asks.</summary>
-        public static async Task<PhoneScreen> Start(string salon = null)
+        public static async Task<PhoneScreen> Start(string salon = null, string storage = null)
         {
             StartServer();
-            var phone = await Launch();
+            var phone = await Launch(storage);
             if (salon != null)
                 await phone.Run("tap " + salon);
             return phone;
+        }
+
+        /// <summary>Logs the seed client in with the password on the log-in page showing, or else through the account menu's LOG IN (the header's account picture, view 1).</summary>
+        public static async Task<string> LogIn(PhoneScreen phone, string password = "Passw0rd!")
+        {
+            if (!phone.Render().Contains("== LoginPage"))
+            {
+                await phone.Run("tap 1");
+                await phone.Run("tap LOG IN");
+            }
+            var screen = phone.Render();
+            await phone.Run($"type {Number(screen, "example@example.com")} client@example.com");
+            await phone.Run($"type {Number(screen, "\"******\"")} {password}");
+            return await phone.Run("tap SUBMIT");
         }
 
         public static async Task<string> Post(string endpoint, params (string, string)[] fields)

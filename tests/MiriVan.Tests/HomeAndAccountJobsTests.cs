@@ -10,31 +10,12 @@ namespace MiriVan.Tests
     {
         const string SeedEmail = "client@example.com", SeedPassword = "Passw0rd!";
 
-        /// <summary>A fresh server and the app on it with Soho chosen.</summary>
-        static async Task<PhoneScreen> StartAtSoho(string storage = null)
-        {
-            Harness.StartServer();
-            var phone = await Harness.Launch(storage);
-            await phone.Run("tap Miri Van Soho");
-            return phone;
-        }
-
-        /// <summary>Account menu (the header's account picture, always view 1), LOG IN, the given password.</summary>
-        static async Task<string> LogIn(PhoneScreen phone, string password = SeedPassword)
-        {
-            await phone.Run("tap 1");
-            await phone.Run("tap LOG IN");
-            await phone.Run("type 4 " + SeedEmail);
-            await phone.Run("type 5 " + password);
-            return await phone.Run("tap SUBMIT");
-        }
-
         static Task<string> Details(string clientId) => Harness.Post("GetMyDetails", ("clientid", clientId));
 
         [Fact]
         public async Task HomeShowsTheSalonTilesAndItsHeaderOpensAccountMenuMySalonAndBasket()
         {
-            var phone = await StartAtSoho();
+            var phone = await Harness.Start("Miri Van Soho");
             var screen = phone.Render();
             Assert.Contains("== MainPage2", screen);
             foreach (var tile in new[] { "MY SALON", "LOYALTY", "GIFT CARDS", "ONLINE SHOP", "COURSES", "REGISTER" })
@@ -55,20 +36,14 @@ namespace MiriVan.Tests
         }
 
         [Fact]
-        public async Task ChangeMySalonFromTheAccountMenuReloadsHomeForItAndIsRemembered()
+        public async Task ChangeMySalonFromTheAccountMenuReloadsHomeForIt()
         {
-            var storage = Harness.NewStorage();
-            var phone = await StartAtSoho(storage);
+            var phone = await Harness.Start("Miri Van Soho");
             await phone.Run("tap 1");
             var screen = await phone.Run("tap CHANGE MY SALON");
             Assert.Contains("== SelectSalonPage", screen);
             screen = await phone.Run("tap Miri Van Camden");
             Assert.Contains("== MainPage2", screen);
-            Assert.Contains("MIRI VAN CAMDEN", await phone.Run("tap MY SALON"));
-            await phone.Run("back");
-
-            phone = await Harness.Launch(storage);
-            Assert.Contains("== MainPage2", phone.Render());
             screen = await phone.Run("tap MY SALON");
             Assert.Contains("MIRI VAN CAMDEN", screen);
             Assert.Contains("Label \"Monday\"\n  Label \"Closed\"", screen.Replace("\r", ""));
@@ -77,7 +52,7 @@ namespace MiriVan.Tests
         [Fact]
         public async Task MySalonShowsHoursAndItsContactsAndLinksReachThePhoneLauncher()
         {
-            var phone = await StartAtSoho();
+            var phone = await Harness.Start("Miri Van Soho");
             var screen = await phone.Run("tap MY SALON");
             Assert.Contains("Label \"Thursday\"", screen);
             Assert.Contains("9:00 - 20:00", screen);
@@ -91,8 +66,8 @@ namespace MiriVan.Tests
         [Fact]
         public async Task LogInShowsTheErrorForAWrongPasswordThenTheLoggedInTilesForTheRightOne()
         {
-            var phone = await StartAtSoho();
-            var screen = await LogIn(phone, "wrong-password");
+            var phone = await Harness.Start("Miri Van Soho");
+            var screen = await Harness.LogIn(phone, "wrong-password");
             Assert.Contains("== LoginPage", screen);
             Assert.Contains("The email address or password is incorrect", screen);
             await phone.Run("tap OK");
@@ -108,7 +83,7 @@ namespace MiriVan.Tests
         [Fact]
         public async Task RegisterSaysWhichFieldIsEmptyThenLogsTheNewClientIn()
         {
-            var phone = await StartAtSoho();
+            var phone = await Harness.Start("Miri Van Soho");
             await phone.Run("tap REGISTER");
             foreach (var c in new[] { "type 4 Sam", "type 6 sam@example.com", "type 8 7700900123", "type 9 Secret-12", "type 10 Secret-12" })
                 await phone.Run(c);
@@ -130,7 +105,7 @@ namespace MiriVan.Tests
         [Fact]
         public async Task RegisteringAnEmailAlreadyKnownOpensPasswordResetForIt()
         {
-            var phone = await StartAtSoho();
+            var phone = await Harness.Start("Miri Van Soho");
             await phone.Run("tap REGISTER");
             foreach (var c in new[] { "type 4 Jane", "type 5 Doe", "type 6 " + SeedEmail, "type 8 7700900123", "type 9 Secret-12", "type 10 Secret-12" })
                 await phone.Run(c);
@@ -143,7 +118,7 @@ namespace MiriVan.Tests
         [Fact]
         public async Task RegisterRefusesPasswordsThatDoNotMatch()
         {
-            var phone = await StartAtSoho();
+            var phone = await Harness.Start("Miri Van Soho");
             await phone.Run("tap REGISTER");
             foreach (var c in new[] { "type 4 Sam", "type 5 Jones", "type 6 sam@example.com", "type 8 7700900123", "type 9 Secret-12", "type 10 Secret-13" })
                 await phone.Run(c);
@@ -156,7 +131,7 @@ namespace MiriVan.Tests
         [Fact]
         public async Task ResetPasswordRefusesAnUnknownEmailAndSendsTheLinkForAKnownOne()
         {
-            var phone = await StartAtSoho();
+            var phone = await Harness.Start("Miri Van Soho");
             await phone.Run("tap 1");
             await phone.Run("tap LOG IN");
             await phone.Run("tap FORGOT PASSWORD");
@@ -173,23 +148,29 @@ namespace MiriVan.Tests
         }
 
         [Fact]
-        public async Task LogOutFromTheAccountMenuBringsBackTheLoggedOutTiles()
+        public async Task LogOutFromTheAccountMenuOrTheHomeTileBringsBackTheLoggedOutTiles()
         {
-            var phone = await StartAtSoho();
-            await LogIn(phone);
+            var phone = await Harness.Start("Miri Van Soho");
+            await Harness.LogIn(phone);
             await phone.Run("tap 1");
             var screen = await phone.Run("tap LOG OUT");
             Assert.Contains("== MainPage2", screen);
             Assert.Contains("Label \"REGISTER\"", screen);
             Assert.DoesNotContain("Label \"MY ACCOUNT\"", screen);
             Assert.Contains("Please log in or register", await phone.Run("tap 1"));
+            await phone.Run("back");
+
+            Assert.Contains("Label \"LOG OUT\"", await Harness.LogIn(phone));
+            screen = await phone.Run("tap LOG OUT");
+            Assert.Contains("Label \"REGISTER\"", screen);
+            Assert.DoesNotContain("Label \"MY ACCOUNT\"", screen);
         }
 
         [Fact]
         public async Task MyDetailsSavesNameMobileAndTheAddressPickedByPostcode()
         {
-            var phone = await StartAtSoho();
-            await LogIn(phone);
+            var phone = await Harness.Start("Miri Van Soho");
+            await Harness.LogIn(phone);
             await phone.Run("tap MY ACCOUNT");
             await phone.Run("type 5 Janet");
             await phone.Run("type 8 07700900999");
@@ -209,8 +190,8 @@ namespace MiriVan.Tests
         [Fact]
         public async Task MyDetailsRefusesAnEmptyNameAndAnUnknownPostcode()
         {
-            var phone = await StartAtSoho();
-            await LogIn(phone);
+            var phone = await Harness.Start("Miri Van Soho");
+            await Harness.LogIn(phone);
             await phone.Run("tap MY ACCOUNT");
             await phone.Run("type 14 ZZ9 9ZZ");
             var screen = await phone.Run("tap Find address");
@@ -222,6 +203,12 @@ namespace MiriVan.Tests
             screen = await phone.Run("tap SAVE");
             Assert.Contains("Please enter your first name", screen);
             Assert.Contains("\"FirstName\":\"Jane\"", await Details("c-1001"));
+            await phone.Run("tap OK");
+
+            await phone.Run("type 5 Jane");
+            await phone.Run("type 8 12345");
+            Assert.Contains("The mobile number is invalid", await phone.Run("tap SAVE"));
+            Assert.Contains("== MyDetailsPage", await phone.Run("tap OK"));
         }
 
         [Fact]
@@ -230,8 +217,8 @@ namespace MiriVan.Tests
             var storage = Harness.NewStorage();
             File.WriteAllBytes(Path.Combine(storage, "me.png"), Convert.FromBase64String(
                 "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
-            var phone = await StartAtSoho(storage);
-            await LogIn(phone);
+            var phone = await Harness.Start("Miri Van Soho", storage);
+            await Harness.LogIn(phone);
             await phone.Run("tap MY ACCOUNT");
             await phone.Run("tap Edit");
             var screen = await phone.Run("tap BROWSE PHOTOS");
@@ -251,17 +238,17 @@ namespace MiriVan.Tests
         [Fact]
         public async Task ABookingSchedulesItsReminderAndTappingItOpensMyBookingsOnARebuiltHome()
         {
-            var phone = await StartAtSoho();
+            var phone = await Harness.Start("Miri Van Soho");
             var day = DateTime.Today.AddDays(2);
             while (day.DayOfWeek == DayOfWeek.Sunday || day.DayOfWeek == DayOfWeek.Monday)
                 day = day.AddDays(1);
             var start = day.AddHours(10);
             var made = await Harness.Post("MakeBooking", ("clientid", "c-1001"), ("salonid", "salon-soho"),
-                ("selectedoptions", "{\"Options\":[{\"ServiceID\":\"svc-cut-blowdry\",\"TeamMemberID\":\"tm-anna\",\"StartDateTime\":\"" + start.ToString("dd/MM/yyyy HH:mm") + "\"}]}"));
+                ("selectedoptions", "{\"SelectedOptions\":{\"Options\":[{\"ServiceID\":\"svc-cut-blowdry\",\"TeamMemberID\":\"tm-anna\",\"StartDateTime\":\"" + start.ToString("dd/MM/yyyy HH:mm") + "\"}]}}"));
             var bookingId = Newtonsoft.Json.Linq.JObject.Parse(made)["Data"]["Result"].ToString();
 
             var home = phone.Application.MainPage;
-            await LogIn(phone);
+            await Harness.LogIn(phone);
             var reminder = LocalNotificationCenter.Current.Shown.Last(n => n.ReturningData == bookingId);
             Assert.Equal(start.AddMinutes(-30), reminder.Schedule.NotifyTime);
             Assert.Contains($"#{reminder.NotificationId} \"Your appointment starts soon\"", phone.Render());

@@ -49,6 +49,9 @@ namespace MiriVan.Tests
             Assert.Contains("GO TO BASKET  (1)", screen);
             screen = await phone.Run("tap GO TO BASKET");
             Assert.Contains("Finishing Oil 50ml", screen);
+            Assert.Contains("Are you sure you want to remove", await phone.Run("tap " + Harness.Below(screen, "\"-\"")));
+            await phone.Run("tap Cancel");
+            Assert.Contains("2 items - £48.00", await phone.Run("tap " + Harness.Below(screen, "\"+\"")));
         }
 
         [Fact]
@@ -182,6 +185,8 @@ namespace MiriVan.Tests
             await phone.Run($"type {Harness.Number(screen, "Enter postcode or town")} London");
             screen = await phone.Run("tap " + Harness.Above(screen, "search_alt"));
             Assert.Contains("Miri Van Soho", screen);
+            screen = await phone.Run("tap " + Harness.Above(screen, "location_alt"));
+            Assert.Contains("Miri Van Soho\"\n    Label \"0.04 miles away", screen.Replace("\r", ""));
         }
     }
 }

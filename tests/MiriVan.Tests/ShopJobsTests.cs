@@ -1,23 +1,12 @@
 using System.Text.RegularExpressions;
-using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
-using ZXing.Net.Mobile.Forms;
 
 namespace MiriVan.Tests
 {
     /// <summary>Jobs 12-16: gift cards, my gift cards, loyalty, courses and the shop link, typed on the phone against the booking server stand-in.</summary>
     public class ShopJobsTests
     {
-        /// <summary>Fills the login page that is showing and submits it.</summary>
-        static async Task<string> LogIn(PhoneScreen phone)
-        {
-            var screen = phone.Render();
-            await phone.Run($"type {Harness.Number(screen, "example@example.com")} client@example.com");
-            await phone.Run($"type {Harness.Number(screen, "\"******\"")} Passw0rd!");
-            return await phone.Run("tap SUBMIT");
-        }
-
         /// <summary>Shows the screen again until it holds the text (the app may still be working, e.g. the payment page's pause).</summary>
         static async Task<string> WaitFor(PhoneScreen phone, string text)
         {
@@ -28,6 +17,16 @@ namespace MiriVan.Tests
                 screen = await phone.Run("show");
             }
             return screen;
+        }
+
+        /// <summary>Types the test card into the payment page showing and pays without saving the card.</summary>
+        static async Task PayByCard(PhoneScreen phone, string screen)
+        {
+            await phone.Run($"type {Harness.Number(screen, "1234-1234")} 4242424242424242");
+            await phone.Run($"type {Harness.Number(screen, "MM / YY")} 12/30");
+            await phone.Run($"type {Harness.Number(screen, "placeholder=\"123\"")} 123");
+            await phone.Run("tap MAKE PAYMENT");
+            await phone.Run("tap MAYBE LATER");
         }
 
         static Task<string> GiftCards() => Harness.Post("GetMyGiftCards", ("clientid", "c-1001"));
@@ -42,7 +41,7 @@ namespace MiriVan.Tests
             Assert.Contains("£100.00 / £90.00", screen);
             await phone.Run("tap £50.00");
             await phone.Run("tap LOG IN");
-            screen = await LogIn(phone);
+            screen = await Harness.LogIn(phone);
             Assert.Contains("== BuySingleItemPage", screen);
 
             await phone.Run("tap " + Harness.Above(screen, "\"E-gift card\""));
@@ -78,7 +77,7 @@ namespace MiriVan.Tests
             await phone.Run("tap GIFT CARDS");
             await phone.Run("tap £50.00");
             await phone.Run("tap LOG IN");
-            var screen = await LogIn(phone);
+            var screen = await Harness.LogIn(phone);
             screen = await phone.Run("tap " + Harness.Above(screen, "\"For someone else\""));
             await phone.Run($"type {Harness.Number(screen, "placeholder=\"\" text=\"\"")} Sam Smith");
             screen = await phone.Run("tap BUY NOW");
@@ -89,11 +88,7 @@ namespace MiriVan.Tests
             screen = await phone.Run("tap BUY NOW");
             Assert.Contains("PAY FOR YOUR GIFT CARD: £50.00", screen);
 
-            await phone.Run($"type {Harness.Number(screen, "1234-1234")} 4242424242424242");
-            await phone.Run($"type {Harness.Number(screen, "MM / YY")} 12/30");
-            await phone.Run($"type {Harness.Number(screen, "placeholder=\"123\"")} 123");
-            await phone.Run("tap MAKE PAYMENT");
-            await phone.Run("tap MAYBE LATER");
+            await PayByCard(phone, screen);
             screen = await WaitFor(phone, "declined");
             Assert.Contains("Your payment was declined by the card issuer", screen);
             Assert.Equal(1, await GiftCardCount());
@@ -107,15 +102,23 @@ namespace MiriVan.Tests
             Assert.Contains("Balance: £82.50", screen);
             Assert.Equal(2, await GiftCardCount());
             Assert.Contains("sam@example.com", await GiftCards());
+
+            // An e-gift card for yourself is listed without a note that it was posted.
+            await phone.Run("back");
+            await phone.Run("tap GIFT CARDS");
+            await phone.Run("tap £50.00");
+            screen = await phone.Run("tap BUY NOW");
+            await PayByCard(phone, screen);
+            screen = await WaitFor(phone, "== MyGiftCardsPage");
+            Assert.Equal(3, await GiftCardCount());
+            Assert.DoesNotContain("Posted to", screen);
         }
 
         [Fact]
         public async Task MyGiftCardsShowsTheServersCardsAndACardsQrCodeHoldsItsReference()
         {
             var phone = await Harness.Start("Miri Van Soho");
-            await phone.Run("tap 1");
-            await phone.Run("tap LOG IN");
-            await LogIn(phone);
+            await Harness.LogIn(phone);
             await phone.Run("tap 1");
             var screen = await phone.Run("tap MY GIFT CARDS");
             Assert.Contains("Balance: £32.50", screen);
@@ -124,11 +127,7 @@ namespace MiriVan.Tests
             screen = await phone.Run("tap £32.50");
             Assert.Contains("== GiftCardViewPage", screen);
             Assert.Contains("Reference: GC10000001", screen);
-            var code = await Device.InvokeOnMainThreadAsync(() =>
-                Application.Current.MainPage.Navigation.NavigationStack.Last().Descendants().OfType<ZXingBarcodeImageView>().Single());
-            Assert.Equal(ZXing.BarcodeFormat.QR_CODE, code.BarcodeFormat);
-            Assert.Equal("GC10000001", code.BarcodeValue);
-            Assert.NotNull(code.BarcodePng);
+            Assert.Contains("ZXingBarcodeImageView QR_CODE \"GC10000001\"", screen);
         }
 
         [Fact]
@@ -139,7 +138,7 @@ namespace MiriVan.Tests
             Assert.Contains("You need to be logged in to see our loyalty perks", screen);
             screen = await phone.Run("tap LOGIN");
             Assert.Contains("== LoginPage", screen);
-            await LogIn(phone);
+            await Harness.LogIn(phone);
             screen = await phone.Run("tap LOYALTY");
             Assert.Contains("Blow Dry Card", screen);
             Assert.Contains("Colour Club", screen);
@@ -172,7 +171,7 @@ namespace MiriVan.Tests
             screen = await phone.Run("tap Gloss Course");
             Assert.Contains("PURCHASE A COURSE", screen);
             await phone.Run("tap LOG IN");
-            await LogIn(phone);
+            Assert.DoesNotContain("Posted gift card", await Harness.LogIn(phone));
             screen = await phone.Run("tap BUY NOW");
             Assert.Contains("== StripeExpressCheckoutPage", screen);
             Assert.Contains("Gloss Course", screen);

@@ -317,8 +317,7 @@ namespace MiriVan.ViewModels
                         throw new Exception("Please enter your mobile", new Exception("4"));
                     }
                     if (!APPServices.IsMobileValid(Mobile)) {
-                        // Code "5" has no case below, so an invalid mobile is reported with
-                        // FieldType NONE.
+                        // Code "5" is mapped to the mobile field below, as "4" is.
                         throw new Exception("The mobile number is invalid", new Exception("5"));
                     }
 
@@ -370,7 +369,8 @@ namespace MiriVan.ViewModels
                                 break;
                             case "3": field = LoginFormFieldType.Lastname;
                                 break;
-                            case "4": field = LoginFormFieldType.Mobile;
+                            case "4":
+                            case "5": field = LoginFormFieldType.Mobile;
                                 break;
                         }
                         Action?.Invoke(null, new LoginFormActionArgs()

@@ -785,6 +785,15 @@ namespace MiriVan.Views
                         }
                     };
 
+                    // The counter starts at the item's quantity; its changes go back to the basket.
+                    var sundryCounter = new Counter{
+                        HorizontalOptions = LayoutOptions.EndAndExpand,
+                        VerticalOptions = LayoutOptions.EndAndExpand,
+                        Margin = new Thickness( 0, 0, 10, 10 ),
+                        Quantity = sundriesBasketItem.Quantity,
+                    };
+                    sundryCounter.QuantityChanged += (s, e) => Counter_QuantityChanged(e, sundryCounter, sundriesBasketItem);
+
 
                     r.Children.Add(
                         new Controls.CircleImage
@@ -861,14 +870,7 @@ namespace MiriVan.Views
                                                                 }, 0 , 0
                                                           } ,
                                                          {
-                                                            new Counter{
-                                                                // The counter starts at the item's quantity. Nothing
-                                                                // here connects its changes back to the basket.
-                                                                HorizontalOptions = LayoutOptions.EndAndExpand,
-                                                                VerticalOptions = LayoutOptions.EndAndExpand,
-                                                                Margin = new Thickness( 0, 0, 10, 10 ),
-                                                                Quantity = sundriesBasketItem.Quantity,
-                                                            }, 1, 0 }
+                                                            sundryCounter, 1, 0 }
 
                                                 }
                                             }, 0 , 1}

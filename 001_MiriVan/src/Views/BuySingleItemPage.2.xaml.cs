@@ -8,6 +8,29 @@ namespace MiriVan.Views
 	using Rg.Plugins.Popup.Services;
 	using Xamarin.Forms;
 
+	public partial class BuySingleItemPage : BasePage
+	{
+		private void ViewModel_Purchasing(object s, BuySingleItemActionArgs e)
+		{
+			Purchasing(e);
+		}
+
+		private void ViewModel_AddressesRetrieved(object s, AddressList e)
+		{
+			AddressesRetrieved(e);
+		}
+
+		private async void LoginBtn_Clicked(object s, EventArgs e)
+		{
+			await Navigation.PushAsync(new LoginPage(ViewModel.Base, "", ""));
+		}
+
+		private async void RegisterBtn_Clicked(object s, EventArgs e)
+		{
+			await Navigation.PushAsync(new RegisterPage(ViewModel.Base, false, ""));
+		}
+	}
+
 	public class GCTCView : Xamarin.Forms.PancakeView.PancakeView
 	{
 		public GCTCView()

@@ -398,6 +398,21 @@ namespace MiriVan.Views {
 				tile.Clicked += (o, e) => OnMyAccountClicked(o, e);
 				return tile;
 			}
+			else if (type == MainPageTile.MainPageTileType.LOGOUT) {
+				var tileData = new MainPageTile.MainPageTileData {
+					HasTitle = showTileTitle,
+					ImageSrc = myAccIcon,
+					IsTileOverlay = showTileOverlay,
+					Height = height,
+					Width = width,
+					Title = "LOG OUT"
+				};
+
+				var tile = new MainPageTile(tileData);
+				Tiles.Add(tile);
+				tile.Clicked += async (o, e) => await ViewModel.Base.LogOut();
+				return tile;
+			}
 			else if (type == MainPageTile.MainPageTileType.LOGIN) {
 				var tileData = new MainPageTile.MainPageTileData {
 					HasTitle = showTileTitle,
