@@ -225,28 +225,13 @@ namespace MiriVan.Tests
             Assert.Contains("== MakePaymentPage", screen);
             Assert.Contains("PAY YOUR DEPOSIT: £11.00", screen);
 
-            async Task<string> Pay(string number)
-            {
-                var s = phone.Render();
-                await phone.Run($"type {Harness.Number(s, "1234-1234-1234-1234")} {number}");
-                await phone.Run($"type {Harness.Number(s, "MM / YY")} 12/30");
-                await phone.Run($"type {Harness.Number(s, "placeholder=\"123\"")} 123");
-                s = await phone.Run("tap MAKE PAYMENT");
-                if (s.Contains("MAYBE LATER"))
-                    s = await phone.Run("tap MAYBE LATER");
-                // The card processor's first call can outlast the screen's settling: look again while the page is busy.
-                for (int i = 0; i < 20 && s.Contains("ActivityIndicator (busy)"); i++)
-                    s = await phone.Run("show");
-                return s;
-            }
-
-            screen = await Pay("4242424242424242");
+            screen = await Harness.PayByCard(phone);
             Assert.Contains("Your payment was declined by the card issuer", screen);
             await phone.Run("tap OK");
             Assert.DoesNotContain(await ServerBookings(), b => (string)b["BookingLines"][0]["ServiceID"] == "svc-root-tint");
 
             await Harness.Post("_test/billing", ("paid", "true"));
-            screen = await Pay("4242424242424242");
+            screen = await Harness.PayByCard(phone);
             Assert.Contains("Thank you for your booking!", screen);
             Assert.Contains(await ServerBookings(), b => (string)b["BookingLines"][0]["ServiceID"] == "svc-root-tint" && (string)b["SalonID"] == "salon-camden");
         }

@@ -16,23 +16,28 @@ namespace MiriVan.Tests
 {
     public static class Harness
     {
-        /// <summary>Starts a fresh booking server (its own in-memory state) and points the app's and the phone's settings at it.</summary>
-        public static string StartServer()
+        /// <summary>A loopback port that nothing listens on.</summary>
+        public static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
+            return port;
+        }
+
+        /// <summary>Starts a fresh booking server (its own in-memory state) and points the app's and the phone's settings at it.</summary>
+        static void StartServer()
+        {
+            int port = FreePort();
             new Thread(() => BookingServer.Program.Main(new[] { "--urls", $"http://127.0.0.1:{port}" })) { IsBackground = true }.Start();
             for (int i = 0; i < 200; i++)
             {
                 try { using var c = new TcpClient("127.0.0.1", port); break; }
                 catch (SocketException) { Thread.Sleep(50); }
             }
-            string url = $"http://127.0.0.1:{port}/";
-            Environment.SetEnvironmentVariable("MIRIVAN_API_URL", url);
+            Environment.SetEnvironmentVariable("MIRIVAN_API_URL", $"http://127.0.0.1:{port}/");
             Environment.SetEnvironmentVariable("PHONE_REMOTE_ROUTE", $"127.0.0.1:{port}");
-            return url;
         }
 
         /// <summary>A new phone storage folder (a first run) unless one is given (a restart).</summary>
@@ -77,6 +82,22 @@ namespace MiriVan.Tests
             await phone.Run($"type {Number(screen, "example@example.com")} client@example.com");
             await phone.Run($"type {Number(screen, "\"******\"")} {password}");
             return await phone.Run("tap SUBMIT");
+        }
+
+        /// <summary>Types the test card into the payment page showing and pays without saving it; gives the screen once the page is no longer busy.</summary>
+        public static async Task<string> PayByCard(PhoneScreen phone)
+        {
+            var screen = phone.Render();
+            await phone.Run($"type {Number(screen, "1234-1234-1234-1234")} 4242424242424242");
+            await phone.Run($"type {Number(screen, "MM / YY")} 12/30");
+            await phone.Run($"type {Number(screen, "placeholder=\"123\"")} 123");
+            screen = await phone.Run("tap MAKE PAYMENT");
+            if (screen.Contains("MAYBE LATER"))
+                screen = await phone.Run("tap MAYBE LATER");
+            // The card processor's first call can outlast the screen's settling: look again while the page is busy.
+            for (int i = 0; i < 20 && screen.Contains("ActivityIndicator (busy)"); i++)
+                screen = await phone.Run("show");
+            return screen;
         }
 
         public static async Task<string> Post(string endpoint, params (string, string)[] fields)

@@ -19,16 +19,6 @@ namespace MiriVan.Tests
             return screen;
         }
 
-        /// <summary>Types the test card into the payment page showing and pays without saving the card.</summary>
-        static async Task PayByCard(PhoneScreen phone, string screen)
-        {
-            await phone.Run($"type {Harness.Number(screen, "1234-1234")} 4242424242424242");
-            await phone.Run($"type {Harness.Number(screen, "MM / YY")} 12/30");
-            await phone.Run($"type {Harness.Number(screen, "placeholder=\"123\"")} 123");
-            await phone.Run("tap MAKE PAYMENT");
-            await phone.Run("tap MAYBE LATER");
-        }
-
         static Task<string> GiftCards() => Harness.Post("GetMyGiftCards", ("clientid", "c-1001"));
 
         static async Task<int> GiftCardCount() => Regex.Matches(await GiftCards(), "\"Reference\"").Count;
@@ -88,7 +78,7 @@ namespace MiriVan.Tests
             screen = await phone.Run("tap BUY NOW");
             Assert.Contains("PAY FOR YOUR GIFT CARD: £50.00", screen);
 
-            await PayByCard(phone, screen);
+            await Harness.PayByCard(phone);
             screen = await WaitFor(phone, "declined");
             Assert.Contains("Your payment was declined by the card issuer", screen);
             Assert.Equal(1, await GiftCardCount());
@@ -108,7 +98,7 @@ namespace MiriVan.Tests
             await phone.Run("tap GIFT CARDS");
             await phone.Run("tap £50.00");
             screen = await phone.Run("tap BUY NOW");
-            await PayByCard(phone, screen);
+            await Harness.PayByCard(phone);
             screen = await WaitFor(phone, "== MyGiftCardsPage");
             Assert.Equal(3, await GiftCardCount());
             Assert.DoesNotContain("Posted to", screen);

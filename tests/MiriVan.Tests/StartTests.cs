@@ -7,9 +7,8 @@ namespace MiriVan.Tests
         [Fact]
         public async Task FirstRunAsksForTheSalonThenShowsTheTilesAndRemembersTheChoice()
         {
-            Harness.StartServer();
             var storage = Harness.NewStorage();
-            var phone = await Harness.Launch(storage);
+            var phone = await Harness.Start(storage: storage);
             var screen = phone.Render();
             Assert.Contains("SelectSalonPage", screen);
             screen = await phone.Run("tap Miri Van Soho");
