@@ -11,8 +11,8 @@ public class BillingState
 {
     /// <summary>False (the default): every charge is declined. Only POST _test/billing paid=true changes it.</summary>
     public bool Paid;
-    public string Last4 = "4242";
-    public int ExpMonth = 12, ExpYear = DateTime.Today.Year + 3;
+    /// <summary>The card each token from the token call stands for, saved with the client when a payment asks.</summary>
+    public readonly Dictionary<string, SavedCard> CardTokens = new();
 }
 
 public class Charge
@@ -83,15 +83,15 @@ public static class Billing
     static void MaybeSaveCard(Ctx c, Store st, Client client)
     {
         bool newCard = !bool.TryParse(c.F("newcard"), out var nc) || nc;
-        if (newCard && bool.TryParse(c.F("savecard"), out var save) && save)
-            client.SavedCards.Add(new SavedCard { CardID = Store.NewId("card"), Last4 = st.Billing.Last4, ExpirationMonth = st.Billing.ExpMonth, ExpirationYear = st.Billing.ExpYear });
+        if (newCard && bool.TryParse(c.F("savecard"), out var save) && save && st.Billing.CardTokens.TryGetValue(c.F("stripetokenid") ?? "", out var card))
+            client.SavedCards.Add(card);
     }
 
     /// <summary>
     /// POST v1/tokens (card[number], card[exp_month], card[exp_year], card[cvc]): the card processor turns a new card into a
     /// token for a later charge (nothing is charged here), or answers 402 with the reason as the processor does.
     /// </summary>
-    public static IResult CardToken(Dictionary<string, string> form)
+    public static IResult CardToken(Store st, Dictionary<string, string> form)
     {
         string F(string k) => form.TryGetValue(k, out var v) ? v.Trim() : "";
         var number = new string(F("card[number]").Where(char.IsDigit).ToArray());
@@ -108,11 +108,14 @@ public static class Billing
             : month < 1 || month > 12 || year > 9998 || new DateTime(year, month, 1).AddMonths(1) <= Clock.Now ? ("expired_card", "Your card has expired.")
             : !F("card[cvc]").All(char.IsDigit) || F("card[cvc]").Length < 3 ? ("invalid_cvc", "Your card's security code is invalid.")
             : (null, null);
-        var json = code != null
-            ? JsonConvert.SerializeObject(new { error = new { type = "card_error", code, message } })
-            : JsonConvert.SerializeObject(new { id = "tok_" + Store.NewId("card").Substring(5).ToLowerInvariant(), @object = "token", type = "card", used = false, livemode = false,
-                created = Clock.Unix(Clock.Now), card = new { id = Store.NewId("card"), @object = "card", last4 = number.Substring(number.Length - 4), exp_month = month, exp_year = year } });
-        return Results.Content(json, "application/json; charset=utf-8", Encoding.UTF8, code != null ? 402 : 200);
+        if (code != null)
+            return Results.Content(JsonConvert.SerializeObject(new { error = new { type = "card_error", code, message } }), "application/json; charset=utf-8", Encoding.UTF8, 402);
+        var token = "tok_" + Store.NewId("card").Substring(5).ToLowerInvariant();
+        var card = new SavedCard { CardID = Store.NewId("card"), Last4 = number.Substring(number.Length - 4), ExpirationMonth = month, ExpirationYear = year };
+        lock (st.Lock) st.Billing.CardTokens[token] = card;
+        var json = JsonConvert.SerializeObject(new { id = token, @object = "token", type = "card", used = false, livemode = false,
+            created = Clock.Unix(Clock.Now), card = new { id = card.CardID, @object = "card", last4 = card.Last4, exp_month = month, exp_year = year } });
+        return Results.Content(json, "application/json; charset=utf-8", Encoding.UTF8, 200);
     }
 
     public static string GetStripeCards(Ctx c)

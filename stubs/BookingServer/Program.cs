@@ -71,7 +71,7 @@ public static class Program
 
         // The card processor's token call (Stripe's v1/tokens) that the app's card form makes before it pays.
         if (n >= 2 && segments[n - 2] == "v1" && last == "tokens")
-            return Billing.CardToken(form);
+            return Billing.CardToken(store, form);
 
         var ctx = new Ctx { Form = form, Store = store, Base = BaseUrl(http, segments, n - 1), Endpoint = last };
         string json;

@@ -731,17 +731,14 @@ namespace Xamarin.Forms.Platform.Android
 
 		string DoPick(Target t, string value)
 		{
-			switch (t.Element)
-			{
-				case DatePicker dp:
-					if (!DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
-						return "Give a date like 2025-01-31.";
-					if (date < dp.MinimumDate || date > dp.MaximumDate)
-						return "The date must be between " + dp.MinimumDate.ToString("yyyy-MM-dd") + " and " + dp.MaximumDate.ToString("yyyy-MM-dd") + ".";
-					dp.Date = date.Date;
-					return null;
-			}
-			return "Nothing to pick at " + t.Number + ".";
+			if (!(t.Element is DatePicker dp))
+				return "Nothing to pick at " + t.Number + ".";
+			if (!DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
+				return "Give a date like 2025-01-31.";
+			if (date < dp.MinimumDate || date > dp.MaximumDate)
+				return "The date must be between " + dp.MinimumDate.ToString("yyyy-MM-dd") + " and " + dp.MaximumDate.ToString("yyyy-MM-dd") + ".";
+			dp.Date = date.Date;
+			return null;
 		}
 
 		/// <summary>The back key: the top popup first, then the modal stack, then the page (each may refuse through OnBackButtonPressed).</summary>
