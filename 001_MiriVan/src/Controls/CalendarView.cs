@@ -118,7 +118,9 @@ namespace MiriVan.Controls {
             // Hides the left arrow on the first month and the right arrow on the last month, so
             // stepping can never move ActiveIndex out of range.
             MonthControlPosition position = MonthControlPosition.Middle;
-            if (ActiveIndex == 0) {
+            if (Calendar.CalendarMonths.Count == 1) {
+                position = MonthControlPosition.Only;
+            } else if (ActiveIndex == 0) {
                 position = MonthControlPosition.First;
             } else if (Calendar.CalendarMonths[ActiveIndex] == Calendar.CalendarMonths.Last()) {
                 position = MonthControlPosition.Last;
@@ -293,7 +295,8 @@ namespace MiriVan.Controls {
         public enum MonthControlPosition {
             Middle, 
             First,
-            Last
+            Last,
+            Only
         }
 
         /// <summary>
@@ -333,7 +336,7 @@ namespace MiriVan.Controls {
                 gestureRecognizer.Tapped += (s, e) => {
                     // A tap on the hidden left arrow's frame still arrives here. This check stops
                     // it on the first month.
-                    if (Position != MonthControlPosition.First) {
+                    if (Position != MonthControlPosition.First && Position != MonthControlPosition.Only) {
                         this.MonthChanged?.Invoke(null, ChangeMonthType.Previous);
                     }
                 };
@@ -348,7 +351,7 @@ namespace MiriVan.Controls {
                     Content = this.MonthLeftBtn = new Xamarin.Forms.Label() {
                         HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center,
                         VerticalTextAlignment = Xamarin.Forms.TextAlignment.Center,
-                        IsVisible = !(Position == MonthControlPosition.First),
+                        IsVisible = !(Position == MonthControlPosition.First || Position == MonthControlPosition.Only),
                         Text = "<",
                         FontFamily = Fonts.Bold,
                         FontSize = LabelSizes.Medium,
@@ -381,7 +384,7 @@ namespace MiriVan.Controls {
                 Xamarin.Forms.TapGestureRecognizer gestureRecognizer_ = new Xamarin.Forms.TapGestureRecognizer();
                 gestureRecognizer_.Tapped += (s, e) => {
                     // Likewise, no Next is raised on the last month.
-                    if (Position != MonthControlPosition.Last) {
+                    if (Position != MonthControlPosition.Last && Position != MonthControlPosition.Only) {
                         this.MonthChanged?.Invoke(null, ChangeMonthType.Next);
                     }
                 };
@@ -397,7 +400,7 @@ namespace MiriVan.Controls {
                     Content = MonthRightBtn = new Xamarin.Forms.Label() {
                         HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center,
                         VerticalTextAlignment = Xamarin.Forms.TextAlignment.Center,
-                        IsVisible = !(Position == MonthControlPosition.Last),
+                        IsVisible = !(Position == MonthControlPosition.Last || Position == MonthControlPosition.Only),
                         Text = ">",
                         FontFamily = Fonts.Bold,
                         FontSize = LabelSizes.Medium,
@@ -418,8 +421,8 @@ namespace MiriVan.Controls {
             public void SetMonth(string month, MonthControlPosition position) {
                 this.Position = position;
                 this.MonthLabel.Text = month;
-                this.MonthLeftBtn.IsVisible = !(position == MonthControlPosition.First);
-                this.MonthRightBtn.IsVisible = !(position == MonthControlPosition.Last);
+                this.MonthLeftBtn.IsVisible = !(position == MonthControlPosition.First || position == MonthControlPosition.Only);
+                this.MonthRightBtn.IsVisible = !(position == MonthControlPosition.Last || position == MonthControlPosition.Only);
             }   
         }
 
