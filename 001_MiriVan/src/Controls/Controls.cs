@@ -31,35 +31,35 @@ namespace MiriVan.Controls
         /// </summary>
         public EventHandler Clicked;
 
-        readonly BindableProperty BgImgSrcProperty = BindableProperty.Create(
+        static readonly BindableProperty BgImgSrcProperty = BindableProperty.Create(
         propertyName: "BgImgSrc",
         returnType: typeof(string),
         declaringType: typeof(SingleItemView),
         defaultValue: "",
         defaultBindingMode: BindingMode.OneWay);
 
-        readonly BindableProperty DescTextProperty = BindableProperty.Create(
+        static readonly BindableProperty DescTextProperty = BindableProperty.Create(
         propertyName: "DescText",
         returnType: typeof(string),
         declaringType: typeof(SingleItemView),
         defaultValue: "",
         defaultBindingMode: BindingMode.OneWay);
 
-        readonly BindableProperty DetailsTextProperty = BindableProperty.Create(
+        static readonly BindableProperty DetailsTextProperty = BindableProperty.Create(
         propertyName: "DetailsText",
         returnType: typeof(string),
         declaringType: typeof(SingleItemView),
         defaultValue: "",
         defaultBindingMode: BindingMode.OneWay);
 
-        readonly BindableProperty PriceTextProperty = BindableProperty.Create(
+        static readonly BindableProperty PriceTextProperty = BindableProperty.Create(
         propertyName: "PriceText",
         returnType: typeof(string),
         declaringType: typeof(SingleItemView),
         defaultValue: "",
         defaultBindingMode: BindingMode.OneWay);
 
-        readonly BindableProperty AltPriceTextProperty = BindableProperty.Create(
+        static readonly BindableProperty AltPriceTextProperty = BindableProperty.Create(
         propertyName: "AltPriceText",
         returnType: typeof(string),
         declaringType: typeof(SingleItemView),
