@@ -230,7 +230,7 @@ namespace MiriVan.Controls
 
             // Unlike the other fields, the security code is not stripped to digits, so its length
             // limit of four counts every character typed.
-            if (e.NewTextValue.Length < 5)
+            if ((e.NewTextValue?.Length ?? 0) < 5)
             {
                 if (Cvc != e.NewTextValue)
                 {
