@@ -107,7 +107,7 @@ namespace MiriVan.Controls
             {
                 Grid g = new Grid
 				{
-                    HeightRequest = App.AccountCode == "sak003" && item.Image.Contains("GIFT") && !App.IsJALMETRAApp ? size*1.41 : (((!string.IsNullOrEmpty(item.Image) && "0123456789".Contains(item.Image[0])) || string.IsNullOrEmpty(item.Title)) ? size : (App.AccountCode.StartsWith("hob") ? size*0.66 : (size - 25))),
+                    HeightRequest = App.AccountCode == "sak003" && !string.IsNullOrEmpty(item.Image) && item.Image.Contains("GIFT") && !App.IsJALMETRAApp ? size*1.41 : (((!string.IsNullOrEmpty(item.Image) && "0123456789".Contains(item.Image[0])) || string.IsNullOrEmpty(item.Title)) ? size : (App.AccountCode.StartsWith("hob") ? size*0.66 : (size - 25))),
                     WidthRequest = size,
                     Padding = new Thickness(0)
 				};
@@ -151,9 +151,9 @@ namespace MiriVan.Controls
                 // Colour of the caption bar, before the 0.7 alpha that most accounts get.
                 var c = App.AccountCode == "sak003" ? Color.FromHex("#D1CCBD") : (App.AccountCode == "hgl001" ? Color.Transparent : (App.AccountCode == "sbk001" || App.AccountCode == "tay002" || App.AccountCode == "tri003"  || App.AccountCode == "sjo001" || App.AccountCode == "ihb001" || App.AccountCode == "zen004" || App.AccountCode == "tbe002" || App.AccountCode == "olo001" ||  App.AccountCode == "lps002" ? AppConstants.GetColors().Button : (App.AccountCode == "sal008" || App.AccountCode == "iwb001" ? AppConstants.GetColors().Primary : AppConstants.GetColors().TextOnBackground)));
 
-                    // This calls item.Image.StartsWith even when Image is null or empty, so only
-                    // the digit check is guarded.
-                    g.Children.Add(new StackLayout { BackgroundColor = App.AccountCode == "zen004" || App.AccountCode.StartsWith("hob") ? c : c.MultiplyAlpha(0.7), VerticalOptions = LayoutOptions.EndAndExpand, IsVisible = ((!string.IsNullOrEmpty(item.Image) && "0123456789".Contains(item.Image[0])) || item.Image.StartsWith("GC_") || string.IsNullOrEmpty(item.Title) ? false : true), Children =
+                    // Both the digit check and the "GC_" check are skipped when Image is null or
+                    // empty.
+                    g.Children.Add(new StackLayout { BackgroundColor = App.AccountCode == "zen004" || App.AccountCode.StartsWith("hob") ? c : c.MultiplyAlpha(0.7), VerticalOptions = LayoutOptions.EndAndExpand, IsVisible = ((!string.IsNullOrEmpty(item.Image) && "0123456789".Contains(item.Image[0])) || (!string.IsNullOrEmpty(item.Image) && item.Image.StartsWith("GC_")) || string.IsNullOrEmpty(item.Title) ? false : true), Children =
                         {
                             new Label { Text = item.Title.Trim().ToUpper(), Margin = new Thickness(0), VerticalOptions = LayoutOptions.Center, VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment = TextAlignment.Center, FontSize = App.AccountCode == "gry001" ? AppConstants.GetLabelFontSizes().Large - 2 : (App.AccountCode == "rhb003" ? AppConstants.GetLabelFontSizes().Medium + 3 : AppConstants.GetLabelFontSizes().Medium), TextColor = App.AccountCode == "sak003" ? Color.FromHex("#473729") : (App.AccountCode == "tva001" || App.AccountCode == "ihb001" ? AppConstants.GetColors().TextOnPrimary : (App.AccountCode == "hgl001" ? AppConstants.GetColors().TextOnBackground : AppConstants.GetColors().Background)) },
                         }
