@@ -98,7 +98,7 @@ namespace MiriVan.Controls
         {
             FontSize = fontSize;
 
-            var height = OnMeasure(Width, double.PositiveInfinity).Request.Width;
+            var height = OnMeasure(double.PositiveInfinity, double.PositiveInfinity).Request.Width;
             return height;
         }
     }
