@@ -47,8 +47,9 @@ namespace MiriVan.Controls
                    }
             };
 
-            // Text is read here, before XAML or bindings apply, so it holds the property default.
-            var upperLabel = new Label { Text = Text, LineBreakMode = LineBreakMode.WordWrap, Margin = new Thickness(5) };
+            // The label's text follows Text through a binding, so values set later by XAML or bindings are shown.
+            var upperLabel = new Label { LineBreakMode = LineBreakMode.WordWrap, Margin = new Thickness(5) };
+            upperLabel.SetBinding(Label.TextProperty, new Binding(nameof(Text), source: this));
             var mainLayout = new StackLayout
             {
                 BackgroundColor = Color.White,
