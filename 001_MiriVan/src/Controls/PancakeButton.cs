@@ -145,15 +145,14 @@ namespace MiriVan.Controls
                     await this.ScaleTo(1, 65, Easing.CubicInOut);
 
                     Clicked?.Invoke(this, new EventArgs());
-                    // The command always runs with a null parameter. CommandParameter is not
-                    // passed.
-                    Command?.Execute(null);
+                    // The command runs with CommandParameter as its parameter.
+                    Command?.Execute(CommandParameter);
                 }
                 else
                 {
                     // The action runs first and the pulse plays afterwards.
                     Clicked?.Invoke(this, new EventArgs());
-                    Command?.Execute(null);
+                    Command?.Execute(CommandParameter);
                     await this.ScaleTo(0.96, 65, Easing.CubicInOut);
                     await this.ScaleTo(1, 65, Easing.CubicInOut);
                 }
@@ -177,16 +176,15 @@ namespace MiriVan.Controls
 
             }
             // Only text longer than one character reaches the label. Shorter text leaves the
-            // previous label in place, and a null Text throws on Length.
-            if (propertyName == TextProperty.PropertyName && Text.Length > 1 && _Label != null && _Grid != null)
+            // previous label in place (Counter's one-letter buttons rely on it); null Text is skipped.
+            if (propertyName == TextProperty.PropertyName && Text?.Length > 1 && _Label != null && _Grid != null)
             {
                 _Label.IsVisible = !string.IsNullOrEmpty(Text);
                 // Unlike the constructor, this also lowercases for leo001.
                 _Label.Text = App.AccountCode == "leo001" || App.AccountCode == "bts002" ? Text.ToLower() : App.AccountCode == "agh001" ? APPServices.StringToSentenceCase(Text) : Text.ToUpper();
                 _Grid.ColumnSpacing = !string.IsNullOrEmpty(Text) && !string.IsNullOrEmpty(ImgSource) ? Spacing : 0;
             }
-            // ImgSource must be set before ImageSize. The size branch below ignores changes while
-            // ImgSource is empty.
+            // ImgSource and ImageSize may be set in either order.
             if (propertyName == ImgSourceProperty.PropertyName && _Image != null)
             {
                 _Image.Source = ImgSource;
@@ -213,7 +211,7 @@ namespace MiriVan.Controls
                     _Image.ShouldTint = true;
                 }
             }
-            if (propertyName == ImageSizeProperty.PropertyName && _Image != null && !string.IsNullOrEmpty(ImgSource))
+            if (propertyName == ImageSizeProperty.PropertyName && _Image != null)
             {
                 _Image.HeightRequest = ImageSize;
                 _Image.WidthRequest = ImageSize;
@@ -271,18 +269,17 @@ namespace MiriVan.Controls
             //if disabled state 
             if (propertyName == IsEnabledProperty.PropertyName)
             {
-                // Alpha is multiplied rather than restored. Enabling keeps the current colour, so
-                // disable, enable, disable leaves alpha at 0.6 × 0.6 = 0.36.
+                // Disabling multiplies alpha by 0.6 and enabling divides that factor back out.
                 if (IsBGButton)
                 {
                     ContentColor = IsEnabled
-                                   ? ContentColor
+                                   ? ContentColor.MultiplyAlpha(1 / 0.6)
                                    : ContentColor.MultiplyAlpha(0.6);
                 }
                 else
                 {
                     BackgroundColor = IsEnabled
-                                   ? BackgroundColor
+                                   ? BackgroundColor.MultiplyAlpha(1 / 0.6)
                                    : BackgroundColor.MultiplyAlpha(0.6);
                 }
             }
