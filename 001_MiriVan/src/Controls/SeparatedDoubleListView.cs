@@ -72,13 +72,22 @@ namespace MiriVan.Controls
         }
 
         /// <summary>
-        /// Removes only the tiles; row definitions, titles, the separator and the Views list stay,
-        /// so a later AddViews appends rows after the old ones and re-animates the old views.
+        /// Removes the tiles, their row definitions, the separators and the Views list; the titles stay.
         /// </summary>
         public void EmptyView()
         {
             LeftGrid.Children.Clear();
             RightGrid.Children.Clear();
+            LeftGrid.RowDefinitions.Clear();
+            RightGrid.RowDefinitions.Clear();
+            Views.Clear();
+            for (int i = Children.Count - 1; i >= 0; i--)
+            {
+                if (Children[i] is BoxView)
+                {
+                    Children.RemoveAt(i);
+                }
+            }
         }
 
         public async Task AddViews(double PageWidth, string leftTitle, List<DoubleListItemViewModel> leftColumn, string rightTitle, List<DoubleListItemViewModel> rightColumn, bool animated = true)
