@@ -112,7 +112,7 @@ namespace MiriVan.Controls
                                 VerticalTextAlignment = TextAlignment.Center,
                                 HorizontalTextAlignment = TextAlignment.Center,
                                 FontSize = AppConstants.GetLabelFontSizes().Medium,
-                                TextColor = App.IsJALMETRAApp ? AppConstants.GetColors().TextOnBackground: App.AccountCode == "sak003" ? Color.FromHex("#473729") : (App.AccountCode == "hgl001" ?  AppConstants.GetColors().TextOnBackground : AppConstants.GetColors().Background)
+                                TextColor = App.IsJALMETRAApp ? AppConstants.GetColors().Background: App.AccountCode == "sak003" ? Color.FromHex("#473729") : (App.AccountCode == "hgl001" ?  AppConstants.GetColors().TextOnBackground : AppConstants.GetColors().Background)
                             }
                     }
                 }, 0, 0);
