@@ -117,6 +117,7 @@ namespace MiriVan.Services
                                         ReturningData = "cheese", // Returning data when tapped on notification.
                                         Schedule = new Plugin.LocalNotification.NotificationRequestSchedule
                                         {
+                                            NotifyTime = DateTime.Today.AddDays(apiLCard.ValidityinDays).AddMonths(-2)
                                         }
                                     };
                                     await LocalNotificationCenter.Current.Show(notification);
