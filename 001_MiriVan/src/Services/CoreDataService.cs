@@ -291,6 +291,11 @@ namespace MiriVan.Services
             catch (Exception ex)
             {
                 coreData.Error = ex.Message;
+                // A failed load clears the stored refresh time so the next call fetches again.
+                if (hasAPIRefreshed)
+                {
+                    try { LocalStorageService.APIRefreshedOnStorage.Save(string.Empty); } catch { }
+                }
             }
             return coreData;
         }
