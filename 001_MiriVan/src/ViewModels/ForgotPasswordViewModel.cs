@@ -56,9 +56,8 @@ namespace MiriVan.ViewModels
                 Loading = false;
 
                 LoginFormFieldType fieldType = LoginFormFieldType.NONE;
-                // Message stays empty unless the error text contains "Invalid", so other failures,
-                // including the empty-email prompt, report no text.
-                string message = "";
+                // Message carries the error text, including the empty-email prompt.
+                string message = ex.Message;
 
                 if (ex.InnerException != null)
                 {
