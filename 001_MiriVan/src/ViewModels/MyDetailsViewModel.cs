@@ -31,6 +31,7 @@ namespace MiriVan.ViewModels
         private string _Town;
         private string _County;
         private string _PostCode;
+        private bool _UnsavedClientEdits;
         public ICommand SubmitCommand { get; internal set; }
         public ICommand PostCodeCommand { get; internal set; }
         public ICommand ForgetMeCommand { get; internal set; }
@@ -294,9 +295,9 @@ namespace MiriVan.ViewModels
         }
         public async Task ProcessSubmit()
         {
-            // When nothing differs from the stored client, no request is made and success is
-            // reported at once.
-            if (HasDataChanged()) {
+            // When nothing differs from the stored client and no earlier update failed, no
+            // request is made and success is reported at once.
+            if (HasDataChanged() || _UnsavedClientEdits) {
                 Loading = true;
                 try {
                     if (string.IsNullOrEmpty(Username)) {
@@ -323,6 +324,7 @@ namespace MiriVan.ViewModels
 
                     // The shared client object is changed before the API call, so a failed update
                     // leaves these edits in Base.Client until the next reload.
+                    _UnsavedClientEdits = true;
                     Base.Client.Email = Username;
                     Base.Client.FirstName = FirstName;
                     Base.Client.LastName = LastName;
@@ -350,14 +352,16 @@ namespace MiriVan.ViewModels
                     // Reloading from the server replaces the locally edited client with the stored
                     // record.
                     Base.Client = await Base.GetClient(true);
+                    _UnsavedClientEdits = false;
                     Action?.Invoke(null, new LoginFormActionArgs()
                     {
                         Success = true,
                         Message = apiResult.Message
                     });
                 } catch (Exception ex) {
-                    // Exceptions without an inner exception, such as an API failure, raise no
-                    // Action here, so no message reaches the view.
+                    // Exceptions without an inner exception, such as an API failure, are
+                    // reported as an erase failure is, with Success true, so the message shows
+                    // and the form stays for another try.
                     if (ex.InnerException != null)
                     {
                         LoginFormFieldType field = LoginFormFieldType.NONE;
@@ -378,6 +382,12 @@ namespace MiriVan.ViewModels
                             Success = false,
                             Message = ex.Message,
                             FieldType = field
+                        });
+                    } else {
+                        Action?.Invoke(null, new LoginFormActionArgs()
+                        {
+                            Success = true,
+                            Message = ex.Message
                         });
                     }
                 } finally {
