@@ -15,6 +15,7 @@ namespace MiriVan.Views
 		{
 			InitializeComponent ();
 
+            ViewModel = basePageViewModel;
             HeaderGrid.BindingContext = ViewModel;
 
             // The year is read once, when the page is built. A page left open over New Year keeps
