@@ -77,6 +77,7 @@ namespace MiriVan.Views
 			var requested = await ViewModel.GetNewSundriesOrderID();
             if (!requested.Success)
             {
+				SetLoading(false);
 				await DisplayMessage(requested.Message);
 				return;
 			}
