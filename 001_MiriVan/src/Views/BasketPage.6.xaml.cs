@@ -49,11 +49,13 @@ namespace MiriVan.Views
 
         private async void OrderSundries()
         {
-            // Loading is not cleared here on either path after the order call returns.
+            // Loading is cleared when the order fails; on success it stays until the popup's
+            // choice leaves the page.
             SetLoading(true);
             BoolPlusString result = await ViewModel.GetNewSundriesOrderID();
             if (!result.Success)
             {
+                SetLoading(false);
                 await DisplayMessage(result.Message);
             }
             else
