@@ -41,6 +41,8 @@ namespace MiriVan.Views
 			if (width != PageWidth)
 			{
 				PageWidth = width;
+				ImgStk.Children.Clear();
+				ImgStk.RowDefinitions.Clear();
 			
 				if(App.AccountCode=="hab002")
                 {
