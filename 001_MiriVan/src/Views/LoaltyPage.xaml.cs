@@ -690,10 +690,10 @@ public partial class LoyaltyPage : BasePage
                 {
                     // reg001 throws away the points frame drawn above and replaces the whole grid
                     // with the booking reminder. Because of that, the points frame's animation
-                    // still runs before this branch. RowDefinitions are not cleared here, so the
-                    // rows added below pile onto any left from earlier draws unless a Loading
-                    // state came first.
+                    // still runs before this branch. RowDefinitions are cleared here as well, so
+                    // the rows added below start from an empty set on every draw.
                     MainGrid.Children.Clear();
+                    MainGrid.RowDefinitions.Clear();
                     MainGrid.VerticalOptions = LayoutOptions.FillAndExpand;
                     MainGrid.RowSpacing = 0;
 
@@ -857,8 +857,8 @@ public partial class LoyaltyPage : BasePage
                 case PageStateType.Loading:
                     ScanBtn.IsVisible = false;
                     MainGrid.Children.Clear();
-                    // Row definitions are cleared here and on Error, but DrawData only clears
-                    // children. The Loading state has to run before each redraw, or every DrawData
+                    // Row definitions are cleared here and on Error, but DrawData mostly clears
+                    // only children. The Loading state has to run before each redraw, or every DrawData
                     // call would keep adding rows to the ones left from the last draw.
                     MainGrid.RowDefinitions.Clear();
                     MainGrid.VerticalOptions = LayoutOptions.FillAndExpand;
