@@ -548,6 +548,7 @@ namespace MiriVan.Views {
                         MainGrid.IsVisible = false;
                         ServiceError.IsVisible = true;
                         ErrorLabel.Text = args.Error;
+                        MainRefreshView.IsRefreshing = false;
                         break;
                     // Pushes salon selection; after it completes, the data is fetched again with
                     // cameFromSelect set, which should raise a new state. The push is not awaited.
@@ -573,8 +574,8 @@ namespace MiriVan.Views {
                                 await DataToView(args.Data);
                             });
                         }
-                        // Set for Success only. In the other states the RefreshView's IsRefreshing
-                        // is left as it is.
+                        // Set for Success and Error only. In the other states the RefreshView's
+                        // IsRefreshing is left as it is.
                         MainRefreshView.IsRefreshing = false;
                         break;
                 }
