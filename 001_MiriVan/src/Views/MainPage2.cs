@@ -1452,7 +1452,7 @@ namespace MiriVan.Views
                         MainGrid.RowDefinitions.Add(new RowDefinition() { Height = big_tile_height });
                         MainGrid.Children.Add(GetTile(MainPageTile.MainPageTileType.MEET_THE_TEAM, big_tile_width, big_tile_height), 0, MainGrid.Children.Count);
 
-                        if (data.Courses_Data.Courses.Count > 0)
+                        if (data.Courses_Data != null && data.Courses_Data.Courses != null && data.Courses_Data.Courses.Count > 0)
                         {
                             MainGrid.RowDefinitions.Add(new RowDefinition() { Height = small_tile_height });
                             Grid btmGrid = new Grid()
@@ -1477,7 +1477,7 @@ namespace MiriVan.Views
                             MainGrid.Children.Add(GetTile(MainPageTile.MainPageTileType.OFFERS, small_tile_width, small_tile_height, "https://www.salon-nineteen.example/offers/"), 0, MainGrid.Children.Count);
                         }
                     }
-                    else if (data.Courses_Data.Courses.Count > 0 && App.AccountCode != "gol001" && App.AccountCode != "sbk001" && App.AccountCode != "asa001" && App.AccountCode != "ech002" && App.AccountCode != "tom002" && App.AccountCode != "gie001")
+                    else if (data.Courses_Data != null && data.Courses_Data.Courses != null && data.Courses_Data.Courses.Count > 0 && App.AccountCode != "gol001" && App.AccountCode != "sbk001" && App.AccountCode != "asa001" && App.AccountCode != "ech002" && App.AccountCode != "tom002" && App.AccountCode != "gie001")
                     {
                         MainGrid.RowDefinitions.Add(new RowDefinition() { Height = big_tile_height });
                         MainGrid.Children.Add(GetTile(MainPageTile.MainPageTileType.COURSES, big_tile_width, big_tile_height), 0, MainGrid.Children.Count);
