@@ -226,9 +226,10 @@ namespace MiriVan.Views
             {
                 int NR = 0;
 
-                // Children are cleared, but the RowDefinitions already on MyBookingsGrid stay.
-                // Rows added here build up across refreshes.
+                // Children and the RowDefinitions on MyBookingsGrid are both cleared, so rows
+                // added here start fresh on each refresh.
                 MyBookingsGrid.Children.Clear();
+                MyBookingsGrid.RowDefinitions.Clear();
 
                 MyBookingsGrid.VerticalOptions = LayoutOptions.StartAndExpand;
 
