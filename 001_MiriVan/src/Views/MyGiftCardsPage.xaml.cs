@@ -32,13 +32,14 @@ namespace MiriVan.Views
 		}
 
 		/// <summary>
-		/// Rebuilds the whole list on every DataReady; MainGrid children are cleared but row
-		/// definitions are not, so rows keep accumulating across reloads.
+		/// Rebuilds the whole list on every DataReady; MainGrid children and row definitions
+		/// are cleared first, so each rebuild starts from an empty grid.
 		/// </summary>
 		void DisplayData(object sender, string e)
 		{
 			bool cardsExist = true;
 			MainGrid.Children.Clear();
+			MainGrid.RowDefinitions.Clear();
 			AppColors colors = AppConstants.GetColors();
 			AppFonts fonts = AppConstants.GetFonts();
 			LabelFontSizes sizes = AppConstants.GetLabelFontSizes();
