@@ -538,9 +538,8 @@ namespace MiriVan.Views.PopUps
 
             try
             {
-                // cre001 and pch001 are separate ifs, so they do not stop the chain that starts at
-                // kao001. Its final else still parses SalonOpeningTime and appends more entries
-                // after the fixed ones.
+                // cre001 and pch001 head the same chain as kao001, so their fixed hours are not
+                // followed by entries parsed from SalonOpeningTime in the final else.
                 if (App.AccountCode == "cre001")
                 {
                     OpeningTimes.Add(new HomeSalonOpeningTime { DayName = "Sunday", OpeningTimeString = "Closed" });
@@ -552,7 +551,7 @@ namespace MiriVan.Views.PopUps
                     OpeningTimes.Add(new HomeSalonOpeningTime { DayName = "Saturday", OpeningTimeString = "08:00am - 05:00pm" });
                 }
 
-                if (App.AccountCode == "pch001")
+                else if (App.AccountCode == "pch001")
                 {
                     OpeningTimes.Add(new HomeSalonOpeningTime { DayName = "Sunday", OpeningTimeString = "Closed" });
                     OpeningTimes.Add(new HomeSalonOpeningTime { DayName = "Monday", OpeningTimeString = "09:00am - 02:00pm" });
@@ -564,7 +563,7 @@ namespace MiriVan.Views.PopUps
                 }
 
 
-                if (App.AccountCode == "kao001")
+                else if (App.AccountCode == "kao001")
                 {
                     OpeningTimes.Add(new HomeSalonOpeningTime { DayName = "Sunday", OpeningTimeString = "10:00am - 04:00pm" });
                     OpeningTimes.Add(new HomeSalonOpeningTime { DayName = "Monday", OpeningTimeString = "09:30am - 05:00pm" });
