@@ -54,9 +54,10 @@ public partial class SelectMandatoryServicePopUp
             };
             PR.Clicked += async (sender, e) =>
             {
-                // SetResult may run only once per instance; a second tap before the pop finishes
-                // throws, so the task resolves with the first pick.
-                ServiceIDSelected.SetResult(service.ServiceId);
+                // The result may be set only once per instance; a later tap before the pop finishes
+                // is ignored, so the task resolves with the first pick.
+                if (!ServiceIDSelected.TrySetResult(service.ServiceId))
+                    return;
                 await ServiceSelected(service);
             };
 
