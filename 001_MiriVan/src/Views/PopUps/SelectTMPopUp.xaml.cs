@@ -71,7 +71,7 @@ namespace MiriVan.Views.PopUps
 
                 teamMemberView.Clicked += async (sender, e) =>
                 {
-                    TeamMemberIDSelected.SetResult(tm.TeamMemberID);
+                    if (!TeamMemberIDSelected.TrySetResult(tm.TeamMemberID)) return;
                     await TMSelected(tm);
                 };
 
