@@ -96,12 +96,13 @@ namespace MiriVan.Views.PopUps
                     AutoReset = false
                 };
 
-                Timer.Elapsed += async (s, e) =>
+                ElapsedEventHandler onElapsed = async (s, e) =>
                 {
                     await Close();
                 };
+                Timer.Elapsed += onElapsed;
 
-                popup.Dissapeared += (sender, ea) => { Timer.Elapsed -= async (s, e) => { await Close(); }; };
+                popup.Dissapeared += (sender, ea) => { Timer.Elapsed -= onElapsed; Timer.Stop(); IsActive = false; };
             }
         }
 
