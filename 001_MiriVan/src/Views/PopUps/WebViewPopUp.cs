@@ -96,7 +96,7 @@ namespace MiriVan.Views.PopUps
             // closes through the redirect.
             if (!string.IsNullOrEmpty(CardAuthRedirect))
             {
-                return false;
+                return true;
             }
 
             return base.OnBackButtonPressed();
