@@ -15,7 +15,7 @@ namespace MiriVan.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ServicesPage : BasePage
     {
-        private bool FirstLaunch;
+        private bool FirstLaunch = true;
         PageStateType State;
         private readonly string CategoryName;
         ServicesPageViewModel ViewModel;
@@ -109,7 +109,7 @@ namespace MiriVan.Views
                         {
                             // The last category has no successor to compare against, so it is
                             // selected whenever no earlier category matched.
-                            if (i == MainGrid.Children.Count - 1)
+                            if (i == MainGrid.Children.Count - 1 || !(MainGrid.Children[i + 1] is Grid))
                             {
                                 //Last
                                 Grid view = (Grid)MainGrid.Children[i];
@@ -134,10 +134,10 @@ namespace MiriVan.Views
                         }
                     }
                 }
-                else
+                else if (MainGrid.Children.Count > 0)
                 {
-                    // This expects at least one category view in MainGrid; DataToView reports an
-                    // empty list as an error rather than leaving the grid empty.
+                    // At the top the first category is selected; nothing is selected while the
+                    // grid is still empty.
                     Grid topView = (Grid)MainGrid.Children[0];
                     await CatHeader.SelectItem(topView.AutomationId.Trim());
                 }
@@ -593,9 +593,8 @@ namespace MiriVan.Views
                         }
                         else
                         {
-                            // This repeats the AddToBasket call already made above for this same
-                            // service.
-                            ViewModel.AddToBasket(teamMember, service, forced);
+                            // The main service was already added above, so only the basket button
+                            // is refreshed.
                             BasketChanged();
                         }
                     }
@@ -689,8 +688,7 @@ namespace MiriVan.Views
 
                 foreach (var item in MainGrid.Children)
                 {
-                    Grid view = (Grid)item;
-                    if (view.AutomationId == CategoryName)
+                    if (item is Grid view && view.AutomationId == CategoryName)
                     {
                         scrollTo = view;
                         break;
@@ -712,7 +710,7 @@ namespace MiriVan.Views
                     FirstLaunch = false;
                 }
             }
-            else if (FirstLaunch && MainGrid.Height > 0)
+            else if (FirstLaunch && MainGrid.Height > 0 && MainGrid.Children.Count > 0)
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
