@@ -133,10 +133,6 @@ namespace MiriVan.Views
 
         protected override void OnDisappearing()
         {
-            if (ContentWebView != null)
-            {
-                ContentWebView = null;
-            }
             base.OnDisappearing();
         }
     }
