@@ -115,10 +115,10 @@ namespace MiriVan.Views
                         }
                     }
                 }
-                else
+                else if (MainGrid.Children.Count > 0)
                 {
                     // At the top of the scroll (offset 0 or overscroll), the first category is
-                    // selected. Children[0] throws if the grid is still empty.
+                    // selected. Nothing is selected while the grid is still empty.
                     var myGrid1 = (Grid)MainGrid.Children[0];
                     await CatHeader.SelectItem(myGrid1.AutomationId.Trim());
                 }
