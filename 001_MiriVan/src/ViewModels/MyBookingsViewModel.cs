@@ -106,10 +106,9 @@ namespace MiriVan.ViewModels
             }
             catch (Exception ex)
             {
-                // The error event carries no State, so the view tells failure apart by Error
-                // alone.
                 StateChanged?.Invoke(null, new MyBookingsPageStateChangedEventArgs()
                 {
+                    State = PageStateType.Error,
                     Error = ex.Message
                 });
             }

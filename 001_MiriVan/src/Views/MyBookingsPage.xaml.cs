@@ -111,6 +111,7 @@ namespace MiriVan.Views
                         // Retry calls GetData directly with an empty first argument and true. This
                         // mirrors the refresh command, which passes "True" as its parameter.
                         btn.Clicked += async (ssender, e) => { await ViewModel.GetData("", true); };
+                        MainRefreshView.IsRefreshing = false;
 
                         MyBookingsGrid.Children.Clear();
                         MyBookingsGrid.VerticalOptions = LayoutOptions.FillAndExpand;
