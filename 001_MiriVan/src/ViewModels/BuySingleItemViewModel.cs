@@ -195,11 +195,12 @@ namespace MiriVan.ViewModels
                                 throw new Exception($"Please enter the recipient's name", new Exception("8"));
                             }
                         }
-                        else if (HasDataChanged())
+                        else if (HasDataChanged() || _UnsavedClientEdits)
                         {
                             // Only the address fields are copied here. The names checked by
                             // HasDataChanged are not written, so changing only the name sends the
                             // same record again.
+                            _UnsavedClientEdits = true;
                             Base.Client.Address1 = AddressLine1;
                             Base.Client.Address2 = AddressLine2;
                             Base.Client.Town = Town;
@@ -211,6 +212,7 @@ namespace MiriVan.ViewModels
                             {
                                 throw new Exception(dbr.Message);
                             }
+                            _UnsavedClientEdits = false;
                         }
                         Basket_GiftCard item = new Basket_GiftCard
                         {
@@ -253,10 +255,11 @@ namespace MiriVan.ViewModels
                                 throw new Exception($"Please enter the recipient's name", new Exception("11"));
                             }
                         }
-                        else if (HasDataChanged())
+                        else if (HasDataChanged() || _UnsavedClientEdits)
                         {
                             // Only the email is copied. Other differences detected by
                             // HasDataChanged still trigger the update call.
+                            _UnsavedClientEdits = true;
                             Base.Client.Email = Username;
 
                             BoolPlusString dbr = await ClientDataAPIService.API_UpdateClient(Base.Client);
@@ -264,6 +267,7 @@ namespace MiriVan.ViewModels
                             {
                                 throw new Exception(dbr.Message);
                             }
+                            _UnsavedClientEdits = false;
                         }
                         Basket_GiftCard item = new Basket_GiftCard
                         {
@@ -300,8 +304,9 @@ namespace MiriVan.ViewModels
                     }
                     // Courses have no "for someone else" path, so the client's own email is always
                     // checked against the record.
-                    if (HasDataChanged())
+                    if (HasDataChanged() || _UnsavedClientEdits)
                     {
+                        _UnsavedClientEdits = true;
                         Base.Client.Email = Username;
 
                         BoolPlusString dbr = await ClientDataAPIService.API_UpdateClient(Base.Client);
@@ -309,6 +314,7 @@ namespace MiriVan.ViewModels
                         {
                             throw new Exception(dbr.Message);
                         }
+                        _UnsavedClientEdits = false;
                     }
                     Basket_CourseData item = new Basket_CourseData
                     {

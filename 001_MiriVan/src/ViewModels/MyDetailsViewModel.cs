@@ -31,7 +31,7 @@ namespace MiriVan.ViewModels
         private string _Town;
         private string _County;
         private string _PostCode;
-        private bool _UnsavedClientEdits;
+        protected bool _UnsavedClientEdits;
         public ICommand SubmitCommand { get; internal set; }
         public ICommand PostCodeCommand { get; internal set; }
         public ICommand ForgetMeCommand { get; internal set; }
