@@ -179,6 +179,8 @@ namespace MiriVan.Tests
             var screen = await AnswerQuestions(phone, right: true);
             if (teamMember != null)
                 screen = await phone.Run("tap " + teamMember);
+            // Its add-on is no longer on the salon's list, so Root Tint goes in alone, once.
+            Assert.Contains("GO TO BASKET  (1)", screen);
             await phone.Run("tap GO TO BASKET");
             return (await PickFirstSlot(phone)).screen;
         }

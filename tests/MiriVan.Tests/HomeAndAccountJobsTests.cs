@@ -135,8 +135,10 @@ namespace MiriVan.Tests
             await phone.Run("tap 1");
             await phone.Run("tap LOG IN");
             await phone.Run("tap FORGOT PASSWORD");
-            await phone.Run("type 4 nobody@example.com");
             var screen = await phone.Run("tap SUBMIT");
+            Assert.Contains("PLEASE ENTER YOUR EMAIL", screen);
+            await phone.Run("type 4 nobody@example.com");
+            screen = await phone.Run("tap SUBMIT");
             Assert.Contains("== ForgotPasswordPage", screen);
             Assert.Contains("NO ACCOUNT", screen);
 
@@ -209,6 +211,14 @@ namespace MiriVan.Tests
             await phone.Run("type 8 12345");
             Assert.Contains("The mobile number is invalid", await phone.Run("tap SAVE"));
             Assert.Contains("== MyDetailsPage", await phone.Run("tap OK"));
+
+            // A save the server refuses says so, keeps the form, and a second SAVE sends it again.
+            await Harness.Post("Register", ("data", "{\"Email\":\"sam@example.com\",\"Password\":\"Secret-12\",\"FirstName\":\"Sam\",\"LastName\":\"Jones\"}"));
+            await phone.Run("type 8 07700900123");
+            await phone.Run("type 7 sam@example.com");
+            Assert.Contains("This email address is already registered to another account", await phone.Run("tap SAVE"));
+            Assert.Contains("== MyDetailsPage", await phone.Run("tap OK"));
+            Assert.Contains("This email address is already registered to another account", await phone.Run("tap SAVE"));
         }
 
         [Fact]
