@@ -51,9 +51,8 @@ namespace MiriVan.Controls
                     parent = (StackLayout)this.Parent;
                 }
 
-                // Despite its name, this is the inner width, and it is compared with the measured
-                // text width.
-                var availableVerticalSpace = parent.Width - parent.Padding.Left - parent.Padding.Right;
+                // The inner width, compared with the measured text width.
+                var availableWidth = parent.Width - parent.Padding.Left - parent.Padding.Right;
                 var fontSize = 15.0; // Chosen arbitrarily.
                 var finalFontSize = default(double);
 
@@ -67,9 +66,9 @@ namespace MiriVan.Controls
                         finalFontSize = fontSize;
                     }
 
-                    var height = TextHeightForFontSize(FontSize);
+                    var width = TextWidthForFontSize(FontSize);
 
-                    if (height < availableVerticalSpace)
+                    if (width < availableWidth)
                     {
                         finalFontSize = FontSize;
                         FontSize += 1;
@@ -91,15 +90,14 @@ namespace MiriVan.Controls
         }
 
         /// <summary>
-        /// This sets FontSize as a side effect and returns the measured width, not the height, for
-        /// an unbounded height.
+        /// This sets FontSize as a side effect and returns the measured width for an unbounded
+        /// height.
         /// </summary>
-        double TextHeightForFontSize(double fontSize)
+        double TextWidthForFontSize(double fontSize)
         {
             FontSize = fontSize;
 
-            var height = OnMeasure(double.PositiveInfinity, double.PositiveInfinity).Request.Width;
-            return height;
+            return OnMeasure(double.PositiveInfinity, double.PositiveInfinity).Request.Width;
         }
     }
 }

@@ -723,8 +723,8 @@ namespace MiriVan.Services
                 JALMETRA_VisitedSalon oldestSalon = hist.VisitedSalons.Last();
                 hist.VisitedSalons.Remove(oldestSalon);
 
-                var datstd = JsonConvert.SerializeObject(hist);
-                service.Save_String(key, datstd);
+                var json = JsonConvert.SerializeObject(hist);
+                service.Save_String(key, json);
 
             }
 
@@ -833,8 +833,8 @@ namespace MiriVan.Services
             /// </summary>
             public static void Save(List<string> data)
             {
-                var dataas = JsonConvert.SerializeObject(data);
-                service.Save_String(key, dataas);
+                var datastring = JsonConvert.SerializeObject(data);
+                service.Save_String(key, datastring);
             }
 
             public static List<string> Get()

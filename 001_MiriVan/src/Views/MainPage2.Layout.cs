@@ -52,7 +52,7 @@ namespace MiriVan.Views
         /// Reloads the screen's data through the view model; async void so it can serve as an event
         /// handler.
         /// </summary>
-        private async void byq(object s, EventArgs ea)
+        private async void ReloadData(object s, EventArgs ea)
         {
             await ViewModel.GetData("", true);
         }

@@ -849,15 +849,15 @@ namespace MiriVan.Views
                         // when there are exactly two. Any other count leaves an empty top row that
                         // still takes space.
                         var salonData = MiriVan.Services.LocalStorageService.APISalonsLiteData.Get();
-                        List<string> salonChrSt = new List<string>();
+                        List<string> salonIds = new List<string>();
 
                         foreach (var sd in salonData.Salons)
                         {
-                            salonChrSt.Add(sd.SalonID);
+                            salonIds.Add(sd.SalonID);
                         }
-                        if (salonChrSt.Count == 2)
+                        if (salonIds.Count == 2)
                         {
-                            foreach (var salonId in salonChrSt)
+                            foreach (var salonId in salonIds)
                             {
                                 // Children.Count is used as the column, so the two salons land in
                                 // columns 0 and 1.
@@ -1328,8 +1328,7 @@ namespace MiriVan.Views
                         }
                         };
 
-                        var gfLoc = MainPageTile.MainPageTileType.GIFTCARDS;
-                        btmGrid.Children.Add(GetTile(gfLoc, small_tile_width, small_tile_height), 0, 0);
+                        btmGrid.Children.Add(GetTile(MainPageTile.MainPageTileType.GIFTCARDS, small_tile_width, small_tile_height), 0, 0);
                         // Promo apps and ico001 use a fixed shop link. Everyone else uses the
                         // salon's online shop link.
                         var shLink = (App.AccountCode == "ico001" || App.IsPromoApp) ? "https://www.salon-sixteen.example/shop/" : data.OnlineShopLink;
@@ -1426,8 +1425,7 @@ namespace MiriVan.Views
                         else
                         {
                             MainGrid.RowDefinitions.Add(new RowDefinition() { Height = big_tile_height });
-                            MainPageTile.MainPageTileType microsectype = MainPageTile.MainPageTileType.GIFTCARDS;
-                            MainGrid.Children.Add(GetTile(microsectype, big_tile_width, big_tile_height), 0, MainGrid.Children.Count);
+                            MainGrid.Children.Add(GetTile(MainPageTile.MainPageTileType.GIFTCARDS, big_tile_width, big_tile_height), 0, MainGrid.Children.Count);
                         }
                     }
 
@@ -1586,43 +1584,43 @@ namespace MiriVan.Views
 
                         // The hai074 test here can never be true, because this block excludes
                         // hai074.
-                        MainPageTile.MainPageTileType sideChrSt = App.AccountCode == "hai074" ? MainPageTile.MainPageTileType.POINTS : ((data.Client.IsLoggedIn) ? MainPageTile.MainPageTileType.MY_ACCOUNT : MainPageTile.MainPageTileType.APP_GUIDE);
+                        MainPageTile.MainPageTileType sideTileType = App.AccountCode == "hai074" ? MainPageTile.MainPageTileType.POINTS : ((data.Client.IsLoggedIn) ? MainPageTile.MainPageTileType.MY_ACCOUNT : MainPageTile.MainPageTileType.APP_GUIDE);
                         if (App.AccountCode == "dhs002")
                         {
-                            sideChrSt = (data.Client.IsLoggedIn) ? MainPageTile.MainPageTileType.MY_ACCOUNT : MainPageTile.MainPageTileType.REGISTER;
+                            sideTileType = (data.Client.IsLoggedIn) ? MainPageTile.MainPageTileType.MY_ACCOUNT : MainPageTile.MainPageTileType.REGISTER;
                         }
                         if (App.AccountCode == "wst001")
                         {
-                            sideChrSt = (data.Client.IsLoggedIn) ? MainPageTile.MainPageTileType.PRICES : MainPageTile.MainPageTileType.PRICES_LOGIN;
+                            sideTileType = (data.Client.IsLoggedIn) ? MainPageTile.MainPageTileType.PRICES : MainPageTile.MainPageTileType.PRICES_LOGIN;
                         }
                         if (App.AccountCode == "kkh001")
                         {
-                            sideChrSt = MainPageTile.MainPageTileType.LOYALTY;
+                            sideTileType = MainPageTile.MainPageTileType.LOYALTY;
                         }
                         if (App.AccountCode == "ble001")
                         {
-                            sideChrSt = (data.Client.IsLoggedIn) ? MainPageTile.MainPageTileType.LOGOUT : MainPageTile.MainPageTileType.REGISTER;
+                            sideTileType = (data.Client.IsLoggedIn) ? MainPageTile.MainPageTileType.LOGOUT : MainPageTile.MainPageTileType.REGISTER;
                         }
                         if (App.AccountCode == "gie001")
                         {
-                            sideChrSt = (data.Client.IsLoggedIn) ? MainPageTile.MainPageTileType.LOGOUT : MainPageTile.MainPageTileType.APP_GUIDE;
+                            sideTileType = (data.Client.IsLoggedIn) ? MainPageTile.MainPageTileType.LOGOUT : MainPageTile.MainPageTileType.APP_GUIDE;
                         }
                         if (App.AccountCode == "tri003")
                         {
-                            sideChrSt = MainPageTile.MainPageTileType.GIFTCARDS;
+                            sideTileType = MainPageTile.MainPageTileType.GIFTCARDS;
                         }
                         if (App.AccountCode == "rhb003")
                         {
                             bbtType = MainPageTile.MainPageTileType.POINTS;
-                            sideChrSt = (data.Client.IsLoggedIn) ? MainPageTile.MainPageTileType.LOGOUT : MainPageTile.MainPageTileType.APP_GUIDE;
+                            sideTileType = (data.Client.IsLoggedIn) ? MainPageTile.MainPageTileType.LOGOUT : MainPageTile.MainPageTileType.APP_GUIDE;
                         }
                         if (App.AccountCode == "hab002")
                         {
                             bbtType = MainPageTile.MainPageTileType.EXTERNAL;
-                            sideChrSt = MainPageTile.MainPageTileType.LOYALTY;
+                            sideTileType = MainPageTile.MainPageTileType.LOYALTY;
                             // This account adds its own tiles with a prices link, so the shared
                             // add in the else branch is skipped.
-                            bottomGrid.Children.Add(GetTile(sideChrSt, small_tile_width, small_tile_height), 1, 0);
+                            bottomGrid.Children.Add(GetTile(sideTileType, small_tile_width, small_tile_height), 1, 0);
                             bottomGrid.Children.Add(GetTile(bbtType, small_tile_width, small_tile_height, "https://www.salon-twentyone.example/our-prices/"), 0, 0);
                         }
                         else if (App.AccountCode == "thh001")
@@ -1634,7 +1632,7 @@ namespace MiriVan.Views
                         else
                         {
                             // For dac001 each tile height matches the square row height above.
-                            bottomGrid.Children.Add(GetTile(sideChrSt, small_tile_width, App.AccountCode == "dac001" ? small_tile_width * 2 : small_tile_height), 1, 0);
+                            bottomGrid.Children.Add(GetTile(sideTileType, small_tile_width, App.AccountCode == "dac001" ? small_tile_width * 2 : small_tile_height), 1, 0);
                             bottomGrid.Children.Add(GetTile(bbtType, small_tile_width, App.AccountCode == "dac001" ? small_tile_width * 2 : small_tile_height), 0, 0);
                         }
                         MainGrid.Children.Add(bottomGrid, 0, MainGrid.Children.Count);
@@ -1708,8 +1706,8 @@ namespace MiriVan.Views
 
                         };
                         Tiles.Add(tipStk);
-                        TapGestureRecognizer tipTsp = new TapGestureRecognizer();
-                        tipTsp.Tapped += async (s, e) =>
+                        TapGestureRecognizer tipTap = new TapGestureRecognizer();
+                        tipTap.Tapped += async (s, e) =>
                         {
                             // The two 65 ms scale steps finish before the link opens, so the tap
                             // feedback plays first.
@@ -1728,7 +1726,7 @@ namespace MiriVan.Views
                             }
                             await Launcher.OpenAsync(lnk);
                         };
-                        tipStk.GestureRecognizers.Add(tipTsp);
+                        tipStk.GestureRecognizers.Add(tipTap);
                         MainGrid.Children.Add(tipStk, 0, MainGrid.Children.Count);
                     }
 

@@ -29,7 +29,7 @@ namespace MiriVan.Views.PopUps
 
             CardAuthRedirect = cardAuthRedirect;
 
-            var myWw = new CustomWebView
+            var webView = new CustomWebView
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,
@@ -43,7 +43,7 @@ namespace MiriVan.Views.PopUps
             // page just browses freely.
             if (!string.IsNullOrEmpty(cardAuthRedirect))
             {
-                myWw.Navigating += async (s, e) => {
+                webView.Navigating += async (s, e) => {
                     // Prefix match, so any query string on the redirect address is still caught
                     // and passed to Completed.
                     if (e.Url.StartsWith(cardAuthRedirect))
@@ -84,7 +84,7 @@ namespace MiriVan.Views.PopUps
                                     FontSize = AppConstants.GetLabelFontSizes().Medium
                                 }
                             },
-                            myWw
+                            webView
                         }
                 }
             };
