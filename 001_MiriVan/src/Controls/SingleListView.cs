@@ -49,14 +49,7 @@ namespace MiriVan.Controls
                     // still running.
                     await Task.WhenAny
                     (
-                        Task.Run<bool>
-                        (
-                            async () =>
-                            {
-                                var res = await View.ScaleYTo((double)1, (uint)500, Easing.CubicInOut);
-                                return res;
-                            }
-                        ),
+                        Task.Run(async () => await View.ScaleYTo(1, 500, Easing.CubicInOut)),
                         Task.Run
                         (
                             async () =>

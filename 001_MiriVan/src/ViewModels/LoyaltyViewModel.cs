@@ -64,8 +64,7 @@ namespace MiriVan.ViewModels
                         loyalty.SalonID = Base.CoreData.HomeSalon.Salon.SalonID;
                         loyalty.SalonName = Base.CoreData.HomeSalon.Salon.Name;
                         loyalty.Success = true;
-                        SalonLoyalty lolo = loyalty;
-                        lolo.Cards = new List<LoyaltyCard>()
+                        loyalty.Cards = new List<LoyaltyCard>()
                         {
                             new LoyaltyCard
                             {

@@ -66,9 +66,8 @@ namespace MiriVan.Views
 
         private async void RefreshDepositOrButtons()
         {
-            // State is compared by its numeric value: only states above 2 with a logged-in client
-            // fetch a deposit; every other case just rebuilds the bottom buttons.
-            if ((int)ViewModel.Base.Basket.Data.Appointments.State > 2 && ViewModel.Base.Client.IsLoggedIn)
+            // Only states past NoDate with a logged-in client fetch a deposit; every other case just rebuilds the bottom buttons.
+            if (ViewModel.Base.Basket.Data.Appointments.State > Basket_AppointmentState.NoDate && ViewModel.Base.Client.IsLoggedIn)
             {
                 await GetDeposit();
             }
@@ -82,7 +81,7 @@ namespace MiriVan.Views
         {
             // Same test as RefreshDepositOrButtons, but nothing else happens when it fails, so the
             // buttons stay as they are.
-            if ((int)ViewModel.Base.Basket.Data.Appointments.State > 2 && ViewModel.Base.Client.IsLoggedIn)
+            if (ViewModel.Base.Basket.Data.Appointments.State > Basket_AppointmentState.NoDate && ViewModel.Base.Client.IsLoggedIn)
             {
                 await GetDeposit();
             }

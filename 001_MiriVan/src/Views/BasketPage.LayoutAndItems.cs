@@ -38,8 +38,8 @@ namespace MiriVan.Views
             {
                 RowDefinitions =
                 {
-                    new RowDefinition{Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("*")},
-                    new RowDefinition{Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("auto")}
+                    new RowDefinition{Height = GridLength.Star},
+                    new RowDefinition{Height = GridLength.Auto}
                 },
                 Children =
                 {
@@ -63,8 +63,8 @@ namespace MiriVan.Views
                 RowSpacing = 20,
                 RowDefinitions =
                 {
-                    new RowDefinition{Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("auto")},
-                    new RowDefinition{Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("*")},
+                    new RowDefinition{Height = GridLength.Auto},
+                    new RowDefinition{Height = GridLength.Star},
                 },
                 Children =
                 {

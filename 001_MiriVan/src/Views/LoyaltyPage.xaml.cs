@@ -814,7 +814,7 @@ public partial class LoyaltyPage : BasePage
                     await card.ScaleYTo(1, 300, Easing.BounceOut);
                     // The flag is true only for hrt001 cards whose name contains "beauty",
                     // compared without case. Every other card is passed false.
-                    await card.AddStamps(App.AccountCode == "hrt001" && card.Name.ToLower().Contains("beauty") ? true : false);
+                    await card.AddStamps(App.AccountCode == "hrt001" && card.Name.ToLower().Contains("beauty"));
                 }
             }
         }
