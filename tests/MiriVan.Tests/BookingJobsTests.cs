@@ -1,4 +1,4 @@
-// Jobs 8-11 on the phone: book services, the basket and its time slots, paying a deposit, my bookings.
+// On the phone: book services, the basket and its time slots, paying a deposit, my bookings.
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
@@ -56,7 +56,7 @@ namespace MiriVan.Tests
             return (JArray)answer["Data"]["Bookings"];
         }
 
-        // ---------------------------------------------------------------- job 8
+        // ---------------------------------------------------------------- book services
 
         [Fact]
         public async Task BookNowListsServicesByCategoryAndAddsTwoWithTeamMemberQuestionsAndAddOn()
@@ -122,7 +122,7 @@ namespace MiriVan.Tests
             Assert.DoesNotContain("GO TO BASKET", screen);
         }
 
-        // ---------------------------------------------------------------- job 9
+        // ---------------------------------------------------------------- the basket and its time slots
 
         [Fact]
         public async Task BasketRemovesOneTakesASlotAPromoCodeAndNotesAndBooksIt()
@@ -169,7 +169,7 @@ namespace MiriVan.Tests
             Assert.False(await SlotFree("salon-soho", "svc-cut-blowdry", "tm-anna", start));
         }
 
-        // ---------------------------------------------------------------- job 10
+        // ---------------------------------------------------------------- paying a deposit
 
         /// <summary>Root Tint (a 20% deposit) in the basket with a slot; gives the basket screen.</summary>
         static async Task<string> RootTintWithSlot(PhoneScreen phone, string teamMember)
@@ -238,7 +238,7 @@ namespace MiriVan.Tests
             Assert.Contains(await ServerBookings(), b => (string)b["BookingLines"][0]["ServiceID"] == "svc-root-tint" && (string)b["SalonID"] == "salon-camden");
         }
 
-        // ---------------------------------------------------------------- job 11
+        // ---------------------------------------------------------------- my bookings
 
         [Fact]
         public async Task MyBookingsCancelsAndFreesTheSlotReschedulesAndRebooksIntoTheBasket()

@@ -1,5 +1,5 @@
-// Jobs 1-7, 17 and 18 (home page, home salon, My salon, log in, register, reset password, log out, My details,
-// reminders) typed on the phone against the booking server stand-in, the app started through its MainActivity.
+// The home page, home salon, My salon, log in, register, reset password, log out, My details,
+// reminders, typed on the phone against the booking server stand-in, the app started through its MainActivity.
 using Plugin.LocalNotification;
 using Xamarin.Forms.Platform.Android;
 using Xunit;

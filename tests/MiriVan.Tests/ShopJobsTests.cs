@@ -4,7 +4,7 @@ using Xunit;
 
 namespace MiriVan.Tests
 {
-    /// <summary>Jobs 12-16: gift cards, my gift cards, loyalty, courses and the shop link, typed on the phone against the booking server stand-in.</summary>
+    /// <summary>Gift cards, my gift cards, loyalty, courses and the shop link, typed on the phone against the booking server stand-in.</summary>
     public class ShopJobsTests
     {
         /// <summary>Shows the screen again until it holds the text (the app may still be working, e.g. the payment page's pause).</summary>

@@ -2546,7 +2546,7 @@ namespace MiriVan.Services
 
                 string apidate = await MiriVan.Services.SiQAPIService.CoreDataAPIService.API_GetLastUpdatedDate();
                 // The server sends "yyyy/MM/dd HH:mm:ss", but the value is stored as "dd/MM/yyyy
-                // HH:mm:ss". The two formats must stay paired with the parse at 2426.
+                // HH:mm:ss". The two formats must stay paired with the parse of the stored value below.
                 bool o = DateTime.TryParseExact(apidate, "yyyy/MM/dd HH:mm:ss", dateFormat, dateFormatStyle, out DateTime cDate);
                 if (!o)
                 {

@@ -1242,7 +1242,7 @@ namespace MiriVan.Services
       // a retry needs its own call to SetTimeout.
       HttpRequestExtensions.SetTimeout(request, waitingTime);
 
-      // This flag is only ever false in the code shown, so a timeout always takes the else branch
+      // This flag is always false, so a timeout always takes the else branch
       // and returns RequestTimeout.
       bool isLive = false;
       try
