@@ -104,7 +104,8 @@ namespace MiriVan.Services
                                     // sees a stamp. Later loads read it back, so the expiry stays
                                     // fixed to that day and does not move forward.
                                     LocalStorageService.LoyaltyFirstScanDate.Save(DateTime.Today, apiLCard.LoyaltyCardID);
-                                    validuntil = "Valid until: " + DateTime.Today.AddDays(apiLCard.ValidityinDays).ToString("d MMMM yyyy");
+                                    var expiry = DateTime.Today.AddDays(apiLCard.ValidityinDays);
+                                    validuntil = "Valid until: " + expiry.ToString("d MMMM yyyy");
                                     isValid = true;
                                     // The reminder ID comes from the card ID, so each card has one
                                     // notification slot. Two cards whose IDs share the same first
@@ -117,14 +118,14 @@ namespace MiriVan.Services
                                         ReturningData = "cheese", // Returning data when tapped on notification.
                                         Schedule = new Plugin.LocalNotification.NotificationRequestSchedule
                                         {
-                                            NotifyTime = DateTime.Today.AddDays(apiLCard.ValidityinDays).AddMonths(-2)
+                                            NotifyTime = expiry.AddMonths(-2)
                                         }
                                     };
                                     await LocalNotificationCenter.Current.Show(notification);
                                     // The expiry date is kept alongside the card ID and name so a
                                     // popup can be scheduled from it later. This happens only in
                                     // the branch where the first-scan date was just recorded.
-                                    LocalStorageService.PopupScheduleStorage.Save(DateTime.Today.AddDays(apiLCard.ValidityinDays), apiLCard.LoyaltyCardID, apiLCard.LoyaltyCardName);
+                                    LocalStorageService.PopupScheduleStorage.Save(expiry, apiLCard.LoyaltyCardID, apiLCard.LoyaltyCardName);
                                 }
                             }
                             else
