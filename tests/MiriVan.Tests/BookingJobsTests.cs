@@ -284,8 +284,9 @@ namespace MiriVan.Tests
             foreach (var d in ((JObject)soho["OpeningHours"]).Properties())
                 d.Value = "00:00-23:59";
             soho["Team"][0]["DaysOff"] = new JArray();
+            soho["CheckInRadiusMetres"] = 100;
             var now = DateTime.Now;
-            var from = now.AddMinutes(-5).Date == now.Date ? now.AddMinutes(-5) : now.Date;
+            var from = now.AddMinutes(-5).Date == now.Date ? new DateTime(Math.Min(now.AddMinutes(-5).Ticks, now.Date.AddMinutes(23 * 60 + 29).Ticks)) : now.Date;
             ((JArray)seed["Clients"][0]["Bookings"]).Add(JObject.FromObject(new
             {
                 BookingID = "BK-TODAY", SalonID = "salon-soho", DaysFromToday = 0, Start = from.ToString("HH:mm", CultureInfo.InvariantCulture),
@@ -310,6 +311,14 @@ namespace MiriVan.Tests
             Assert.Contains("We cannot check you in, you are too far away.", screen);
             await phone.Run("tap OK");
             Assert.Equal("", (string)(await ServerBookings()).Single(b => (string)b["BookingID"] == "BK-TODAY")["OrderID"]);
+
+            // Within the app's 500 m but outside this salon's 100 m: the server's refusal is shown, and the list comes back.
+            Environment.SetEnvironmentVariable("PHONE_POSITION", "51.5106,-0.1283");
+            try { screen = await phone.Run("tap CHECK IN"); }
+            finally { Environment.SetEnvironmentVariable("PHONE_POSITION", null); }
+            Assert.Contains("You are 300 m from Miri Van Soho; please check in when you are at the salon", screen);
+            Assert.DoesNotContain("Successful check in", screen);
+            Assert.Contains("Check in available", await phone.Run("tap OK"));
 
             screen = await phone.Run("tap CHECK IN");
             Assert.Contains("Successful check in", screen);

@@ -114,21 +114,22 @@ namespace MiriVan.ViewModels
             }
         }
         
-        public async Task<string> CheckIn(double distanceInMeters)
+        public async Task<BoolPlusString> CheckIn(double distanceInMeters)
         {
             try
             {
                 // Distance goes as a string with two decimals ("F"), e.g. 12.345 becomes "12.35",
                 // using the device culture's decimal separator.
                 var apic = await RensanorAPIService.API_CheckIn(Base.Client.Cid, Base.CoreData.HomeSalon.Salon.SalonID, distanceInMeters.ToString("F"));
+                // The bookings are reloaded either way, which redraws the list behind the message.
                 await GetData(forceRefresh: true);
-                return apic.OrderID;
+                if (!string.IsNullOrEmpty(apic.Error))
+                    throw new Exception(apic.Error);
+                return new BoolPlusString() { Success = true, Message = apic.OrderID };
             }
             catch (Exception ex)
             {
-                // Success and failure both return a string, so callers cannot tell an order ID
-                // from an error message by type.
-                return ex.Message;
+                return new BoolPlusString() { Success = false, Message = ex.Message };
             }
         }
     }

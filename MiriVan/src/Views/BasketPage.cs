@@ -59,7 +59,7 @@ namespace MiriVan.Views
         public BasketPage()
         {
 
-            BindingContext = new BasketViewModel();
+            BindingContext = ViewModel = new BasketViewModel();
             // The flag is cleared before the view is built and again after loading booking
             // information, so it is false once construction ends.
             ViewModel.Base.Basket.Data.IsKlarnaPayment = false;

@@ -199,8 +199,7 @@ namespace MiriVan.Views
                 salon.LastVisited = System.DateTime.Now;
                 JALMETRA_SalonHistory_Storage.Add(salon);
 
-                // If mainPageType is neither TILES nor ORIGINAL, this empty Page is what gets
-                // pushed.
+                // If mainPageType is NONE, this empty Page is what gets pushed.
                 Xamarin.Forms.Page page = new Xamarin.Forms.Page();
                 if (App.mainPageType == App.MainPageType.TILES)
                 {
@@ -209,6 +208,10 @@ namespace MiriVan.Views
                 else if (App.mainPageType == App.MainPageType.ORIGINAL)
                 {
                     page = new MainPage(new EXAppViewModel(false), false);
+                }
+                else if (App.mainPageType == App.MainPageType.BOTTOMMENU)
+                {
+                    page = new MainPage3(new EXAppViewModel(false), false);
                 }
 
                 await Navigation.PushAsync(page);

@@ -787,14 +787,12 @@ namespace MiriVan.Views
                             // entirely.
                             if (distance < 500 || App.AccountCode == "fgs001")
                             {
-                                // The page switches to Loading before the check-in call, and
-                                // nothing in this handler sets it back. After a successful
-                                // check-in, the page stays on the spinner until some other state
-                                // change arrives.
+                                // The page switches to Loading before the check-in call; the
+                                // bookings reload inside CheckIn sets it back.
                                 SetState(null, new MyBookingsPageStateChangedEventArgs() { State = PageStateType.Loading });
 
-                                string result = await ViewModel.CheckIn(distance);
-                                ap = new AlertPopup($"Successful check in", "Ok");
+                                BoolPlusString result = await ViewModel.CheckIn(distance);
+                                ap = new AlertPopup(result.Success ? $"Successful check in" : result.Message, "Ok");
                                 await PopupNavigation.Instance.PushAsync(ap);
                             }
                             else

@@ -408,7 +408,7 @@ namespace MiriVan.Views
                     ImageLink = salon.ImageLink,
                 });
 
-                // If the main page type is neither TILES nor ORIGINAL, a bare Page is pushed.
+                // If the main page type is NONE, a bare Page is pushed.
                 Page page = new Page();
 
                 if (App.mainPageType == App.MainPageType.TILES)
@@ -418,6 +418,10 @@ namespace MiriVan.Views
                 else if (App.mainPageType == App.MainPageType.ORIGINAL)
                 {
                     page = new MainPage(new EXAppViewModel(false), false);
+                }
+                else if (App.mainPageType == App.MainPageType.BOTTOMMENU)
+                {
+                    page = new MainPage3(new EXAppViewModel(false), false);
                 }
 
                 await Navigation.PushAsync(page);
