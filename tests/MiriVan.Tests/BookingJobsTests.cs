@@ -286,7 +286,8 @@ namespace MiriVan.Tests
             soho["Team"][0]["DaysOff"] = new JArray();
             soho["CheckInRadiusMetres"] = 100;
             var now = DateTime.Now;
-            var from = now.AddMinutes(-5).Date == now.Date ? new DateTime(Math.Min(now.AddMinutes(-5).Ticks, now.Date.AddMinutes(23 * 60 + 29).Ticks)) : now.Date;
+            var from = now.AddMinutes(-5).Date == now.Date ? now.AddMinutes(-5) : now.Date;
+            if (from > now.Date.AddHours(23).AddMinutes(29)) from = now.Date.AddHours(23).AddMinutes(29);   // the 30-minute booking ends today
             ((JArray)seed["Clients"][0]["Bookings"]).Add(JObject.FromObject(new
             {
                 BookingID = "BK-TODAY", SalonID = "salon-soho", DaysFromToday = 0, Start = from.ToString("HH:mm", CultureInfo.InvariantCulture),
